@@ -1,0 +1,403 @@
+using UnityEngine;
+using System;
+using System.Linq;
+
+namespace GalleVo.ProArray.Runtime.BSpline
+{
+    /// <summary>
+    /// Points are grouped in threes: anchors sit at indices 0, 3, 6 and so on, with handles between
+    /// them. There is one mode per anchor; handle 3k-1, anchor 3k and handle 3k+1 all share mode k.
+    /// </summary>
+    public class BSplineHelper
+    {
+        public static int ControlPointCount(ProArrayHandler handler)
+        {
+            return handler.BSplinePoints.Length;
+        }
+
+        public static Vector3 GetControlPoint(ProArrayHandler handler, int index)
+        {
+            return handler.BSplinePoints[index];
+        }
+
+        /// <summary>
+        /// Re-setting point 0 to itself moves no handles, since delta is zero. With ClosedShape
+        /// set, it copies the point onto the last one and re-enforces the joint. Passing false
+        /// changes nothing.
+        /// </summary>
+        public static void SetLoop(ref ProArrayHandler handler, bool loop)
+        {
+            if (loop)
+            {
+                var subs = handler.BSplineModes;
+                subs[subs.Length - 1] = subs[0];
+                SetControlPoint(ref handler, 0, handler.BSplinePoints[0]);
+            }
+        }
+
+        public static void SetControlPoint(ref ProArrayHandler handler, int index, Vector3 point)
+        {
+            var subs = handler.BSplinePoints;
+
+            // Moving an anchor drags its neighbouring handles by the same offset so the tangents
+            // keep their shape. The offset must be taken before the point is overwritten.
+            if (index % 3 == 0)
+            {
+                Vector3 delta = point - subs[index];
+                if (handler.ClosedShape)
+                {
+                    // In a closed shape the first and last anchors are one joint, so handles 1 and
+                    // Length-2 both surround it.
+                    if (index == 0)
+                    {
+                        subs[1] += delta;
+                        subs[subs.Length - 2] += delta;
+                        subs[subs.Length - 1] = point;
+                    }
+                    else if (index == subs.Length - 1)
+                    {
+                        subs[0] = point;
+                        subs[1] += delta;
+                        subs[index - 1] += delta;
+                    }
+                    else
+                    {
+                        subs[index - 1] += delta;
+                        subs[index + 1] += delta;
+                    }
+                }
+                else
+                {
+                    if (index > 0)
+                    {
+                        subs[index - 1] += delta;
+                    }
+                    if (index + 1 < subs.Length)
+                    {
+                        subs[index + 1] += delta;
+                    }
+                }
+
+            }
+            subs[index] = point;
+            // Runs after the write so the opposite handle is fitted to the new position.
+            EnforceMode(ref handler, index);
+        }
+
+        public static BControlPointMode GetControlPointMode(ProArrayHandler handler, int index)
+        {
+            // Example: indices 2, 3 and 4 all map to mode 1.
+            return handler.BSplineModes[(index + 1) / 3];
+        }
+
+        public static void SetControlPointMode(ref ProArrayHandler handler, int index, BControlPointMode mode)
+        {
+            int modeIndex = (index + 1) / 3;
+            var modes = handler.BSplineModes;
+            modes[modeIndex] = mode;
+
+            if (handler.ClosedShape)
+            {
+                // The first and last modes belong to the same joint when closed, so they are kept
+                // equal.
+                if (modeIndex == 0)
+                {
+                    modes[modes.Length - 1] = mode;
+                }
+                else if (modeIndex == modes.Length - 1)
+                {
+                    modes[0] = mode;
+                }
+            }
+            EnforceMode(ref handler, index);
+        }
+
+        private static void EnforceMode(ref ProArrayHandler handler, int index)
+        {
+            var modes = handler.BSplineModes;
+            var subs = handler.BSplinePoints;
+            bool closed = handler.ClosedShape;
+
+            int modeIndex = (index + 1) / 3;
+            BControlPointMode mode = modes[modeIndex];
+
+            // Free handles are left alone, and the ends of an open curve have only one handle, so
+            // there is nothing to enforce there.
+            if (mode == BControlPointMode.Free || !closed && (modeIndex == 0 || modeIndex == modes.Length - 1))
+            {
+                return;
+            }
+
+            int middleIndex = modeIndex * 3;
+            int fixedIndex, enforcedIndex;
+            // When the anchor itself or the handle before it was edited, that earlier handle stays
+            // fixed and the one after is adjusted. An edit to the later handle works the other way
+            // round. In a closed shape, indices wrap to Length-2 and 1.
+            if (index <= middleIndex)
+            {
+                fixedIndex = middleIndex - 1;
+                if (fixedIndex < 0)
+                {
+                    fixedIndex = subs.Length - 2;
+                }
+
+                enforcedIndex = middleIndex + 1;
+                if (enforcedIndex >= subs.Length)
+                {
+                    enforcedIndex = 1;
+                }
+            }
+            else
+            {
+                fixedIndex = middleIndex + 1;
+                if (fixedIndex >= subs.Length)
+                {
+                    fixedIndex = 1;
+                }
+
+                enforcedIndex = middleIndex - 1;
+                if (enforcedIndex < 0)
+                {
+                    enforcedIndex = subs.Length - 2;
+                }
+            }
+
+            Vector3 middle = subs[middleIndex];
+            Vector3 enforcedTangent = middle - subs[fixedIndex];
+
+            // Example: middle (0,0,0), fixed (-1,0,0), enforced (0,2,0). Mirrored gives (1,0,0);
+            // Aligned keeps length 2 and gives (2,0,0). If the fixed handle sits on the anchor,
+            // the normalized tangent is zero and the handle collapses onto the anchor.
+            if (mode == BControlPointMode.Aligned)
+            {
+                enforcedTangent = enforcedTangent.normalized * Vector3.Distance(middle, subs[enforcedIndex]);
+            }
+            subs[enforcedIndex] = middle + enforcedTangent;
+        }
+
+        public static int GetCurveCount(ProArrayHandler handler)
+        {
+            // Example: 7 points give (7-1)/3 = 2 curves.
+            return (handler.BSplinePoints.Length - 1) / 3;
+        }
+
+        public static Vector3 GetPoint(ProArrayHandler handler, float t)
+        {
+            var subsets = handler.BSplinePoints;
+            int i;
+            // t = 1 is handled apart so the segment index never runs past the last four points. At
+            // least four points are required.
+            if (t >= 1f)
+            {
+                t = 1f;
+                i = subsets.Length - 4;
+            }
+            else
+            {
+                // t spans the whole spline. With 3 curves, t = 0.5 becomes 1.5: segment 1 (points
+                // 3..6) at local t 0.5.
+                t = Mathf.Clamp01(t) * GetCurveCount(handler);
+                i = (int)t;
+                t -= i;
+                i *= 3;
+            }
+            return handler.GetTargetTransform().TransformPoint(Bezier.GetPoint(subsets[i], subsets[i + 1], subsets[i + 2], subsets[i + 3], t));
+        }
+
+        public static Vector3 GetVelocity(ProArrayHandler handler, float t)
+        {
+            var subsets = handler.BSplinePoints;
+            int i;
+            if (t >= 1f)
+            {
+                t = 1f;
+                i = subsets.Length - 4;
+            }
+            else
+            {
+                t = Mathf.Clamp01(t) * GetCurveCount(handler);
+                i = (int)t;
+                t -= i;
+                i *= 3;
+            }
+            // Subtracting the transform's position turns the transformed point back into a
+            // direction. It is rotated and scaled but not moved.
+            return handler.GetTargetTransform().TransformPoint(Bezier.GetFirstDerivative(subsets[i], subsets[i + 1], subsets[i + 2], subsets[i + 3], t)) - handler.GetTargetTransform().position;
+        }
+
+        public static Vector3 GetDirection(ProArrayHandler handler, float t)
+        {
+            return GetVelocity(handler, t).normalized;
+        }
+
+        public static void AddCurve(ref ProArrayHandler handler, Vector3 position)
+        {
+            // All new points coincide, so the new segment has no length until it is edited.
+            Vector3 point = position;
+            Array.Resize(ref handler.BSplinePoints, handler.BSplinePoints.Length + 3);
+            handler.BSplinePoints[handler.BSplinePoints.Length - 1] = point;
+            handler.BSplinePoints[handler.BSplinePoints.Length - 2] = point;
+            handler.BSplinePoints[handler.BSplinePoints.Length - 3] = point;
+
+            Array.Resize(ref handler.BSplineModes, handler.BSplineModes.Length + 2);
+            if (handler.BSplineModes.Length > 1)
+            {
+                handler.BSplineModes[handler.BSplineModes.Length - 1] = handler.BSplineModes[handler.BSplineModes.Length - 2];
+                EnforceMode(ref handler, handler.BSplineModes.Length - 4);
+
+                // A closed shape snaps the new end onto the first point, copies its mode and
+                // re-fits that joint.
+                if (handler.ClosedShape)
+                {
+                    handler.BSplinePoints[handler.BSplinePoints.Length - 1] = handler.BSplinePoints[0];
+                    handler.BSplineModes[handler.BSplineModes.Length - 1] = handler.BSplineModes[0];
+                    EnforceMode(ref handler, 0);
+                }
+            }
+        }
+
+        public static void AddCurveFirst(ref ProArrayHandler handler, Vector3 position)
+        {
+            Vector3 point = position;
+            Array.Resize(ref handler.BSplinePoints, handler.BSplinePoints.Length + 2);
+            handler.BSplinePoints[handler.BSplinePoints.Length - 1] = point;
+            handler.BSplinePoints[handler.BSplinePoints.Length - 2] = point;
+
+            Array.Resize(ref handler.BSplineModes, handler.BSplineModes.Length + 1);
+            if (handler.BSplineModes.Length > 1)
+            {
+                handler.BSplineModes[handler.BSplineModes.Length - 1] = handler.BSplineModes[handler.BSplineModes.Length - 2];
+                EnforceMode(ref handler, handler.BSplineModes.Length - 4);
+
+                if (handler.ClosedShape)
+                {
+                    handler.BSplinePoints[handler.BSplinePoints.Length - 1] = handler.BSplinePoints[0];
+                    handler.BSplineModes[handler.BSplineModes.Length - 1] = handler.BSplineModes[0];
+                    EnforceMode(ref handler, 0);
+                }
+            }
+        }
+
+        public static void AddCurveLast(ref ProArrayHandler handler, Vector3 position)
+        {
+            Vector3 point = position;
+            Array.Resize(ref handler.BSplinePoints, handler.BSplinePoints.Length + 2);
+            handler.BSplinePoints[handler.BSplinePoints.Length - 1] = point;
+            handler.BSplinePoints[handler.BSplinePoints.Length - 2] = point;
+
+            Array.Resize(ref handler.BSplineModes, handler.BSplineModes.Length + 1);
+            if (handler.BSplineModes.Length > 1)
+            {
+                handler.BSplineModes[handler.BSplineModes.Length - 1] = handler.BSplineModes[handler.BSplineModes.Length - 2];
+                EnforceMode(ref handler, handler.BSplineModes.Length - 4);
+
+                if (handler.ClosedShape)
+                {
+                    handler.BSplinePoints[handler.BSplinePoints.Length - 1] = handler.BSplinePoints[0];
+                    handler.BSplineModes[handler.BSplineModes.Length - 1] = handler.BSplineModes[0];
+                    EnforceMode(ref handler, 0);
+                }
+            }
+        }
+
+        public static void AddCurve(ref ProArrayHandler handler)
+        {
+            bool pointsFound = handler.BSplinePoints.Length >= 3;
+            Vector3 direction = Vector3.zero;
+            if (pointsFound)
+            {
+                // Unit direction from the last handle to the last anchor, so the new segment
+                // carries straight on.
+                direction = handler.BSplinePoints[handler.BSplinePoints.Length - 1] - handler.BSplinePoints[handler.BSplinePoints.Length - 2];
+                direction /= direction.magnitude;
+            }
+
+            Vector3 point = handler.BSplinePoints[handler.BSplinePoints.Length - 1];
+            Array.Resize(ref handler.BSplinePoints, handler.BSplinePoints.Length + 3);
+            if (pointsFound)
+            {
+                // Example: last two points (0,0,0) and (1,0,0) give new points (3,0,0), (5,0,0)
+                // and (7,0,0). With fewer than 3 points, each new point steps 2 along x instead.
+                point += direction * 2f;
+            }
+            else
+            {
+                point.x += 2f;
+            }
+            handler.BSplinePoints[handler.BSplinePoints.Length - 3] = point;
+            if (pointsFound)
+            {
+                point += direction * 2f;
+            }
+            else
+            {
+                point.x += 2f;
+            }
+            handler.BSplinePoints[handler.BSplinePoints.Length - 2] = point;
+            if (pointsFound)
+            {
+                point += direction * 2f;
+            }
+            else
+            {
+                point.x += 2f;
+            }
+            handler.BSplinePoints[handler.BSplinePoints.Length - 1] = point;
+
+            Array.Resize(ref handler.BSplineModes, handler.BSplineModes.Length + 1);
+            handler.BSplineModes[handler.BSplineModes.Length - 1] = handler.BSplineModes[handler.BSplineModes.Length - 2];
+            EnforceMode(ref handler, handler.BSplineModes.Length - 4);
+
+            if (handler.ClosedShape)
+            {
+                handler.BSplinePoints[handler.BSplinePoints.Length - 1] = handler.BSplinePoints[0];
+                handler.BSplineModes[handler.BSplineModes.Length - 1] = handler.BSplineModes[0];
+                EnforceMode(ref handler, 0);
+            }
+        }
+
+        public static void RemoveCurve(ref ProArrayHandler handler, int index)
+        {
+            // -1 means nothing is selected.
+            if (index == -1)
+                return;
+
+            int modeIndex = (index + 1) / 3;
+            // Snaps a handle index to its anchor. Example: index 4 becomes anchor 3.
+            index = modeIndex * 3;
+            if (index % 3 == 0)
+            {
+                var subs = handler.BSplinePoints.ToList();
+                var modes = handler.BSplineModes.ToList();
+                if (index == 0)
+                {
+                    // Drops the first anchor and both following points so point 3 becomes the new
+                    // start anchor.
+                    subs.RemoveAt(0);
+                    subs.RemoveAt(0);
+                    subs.RemoveAt(0);
+                    modes.RemoveAt(0);
+                }
+                else if (index == handler.BSplinePoints.Length - 1)
+                {
+                    // Drops the last three points so the anchor at Length-4 becomes the end.
+                    subs.RemoveAt(subs.Count - 1);
+                    subs.RemoveAt(subs.Count - 1);
+                    subs.RemoveAt(subs.Count - 1);
+                    modes.RemoveAt(modes.Count - 1);
+                }
+                else
+                {
+                    // Removes the handle before, the anchor and the handle after, since each
+                    // removal shifts the next one into index-1.
+                    subs.RemoveAt(index - 1);
+                    subs.RemoveAt(index - 1);
+                    subs.RemoveAt(index - 1);
+                    modes.RemoveAt(modeIndex - 1);
+                }
+                handler.BSplinePoints = subs.ToArray();
+                handler.BSplineModes = modes.ToArray();
+            }
+        }
+    }
+}
