@@ -10,7 +10,7 @@ namespace GalleVo.ProArray.Runtime
         /// <summary>
         /// Needs at least two curves, since only the first four collected points are used.
         /// </summary>
-        public static Vector3[] CalcStepMovePath(List<SplineCurve> controlPoints, double totalStep, int step = 2)
+        public static Vector3[] CalcStepMovePath(List<Bezier> controlPoints, double totalStep, int step = 2)
         {
 
             List<Vector3> allPoints = new List<Vector3>();

@@ -331,8 +331,8 @@ public class InteriorElement : MonoBehaviour
         
         bool usePreset = isSubmeshIndexInMaterialData && preset != null;
 
-        // A colour index past the variant list falls back to variant 0.
-        if (!usePreset || colorIndex >= preset.variants.Count)
+        // A colour index outside the variant list (negative or past it) falls back to variant 0.
+        if (!usePreset || colorIndex < 0 || colorIndex >= preset.variants.Count)
         {
             colorIndex = 0;
         }
@@ -411,9 +411,7 @@ public class InteriorElement : MonoBehaviour
             foreach (MaterialIndexData data in materialData)
             {
                 data.preset = preset;
-                // Stores the colour index as given; -1 is kept here while SetMaterial renders it
-                // as 0 (a negative index is below the variant count, then read by the preset only
-                // when ≥0 is false... it uses variants[-1]? no: -1 < Count so it is kept).
+                // Stores the colour index as given; SetMaterial renders -1 as variant 0.
                 data.colorIndex = colorIndex;
             }
         }

@@ -5,7 +5,6 @@ using System.Reflection;
 using System.Text;
 using BigAmbitions.SaveSystem.Legacy;
 using OdinSerializer;
-using OdinSerializer.Utilities;
 
 /// <summary>
 /// A <see cref="IDataReader"/> that wraps another reader and translates legacy integer entries

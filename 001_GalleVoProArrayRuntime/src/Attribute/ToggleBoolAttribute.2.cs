@@ -5,7 +5,7 @@ namespace GalleVo.ProArray.Runtime.Attribute
     /// <summary>
     /// Only stores the given value for whatever draws the marked field.
     /// </summary>
-    public class ToggleBoolAttribute : PropertyAttribute
+    public partial class ToggleBoolAttribute : PropertyAttribute
     {
         public int Pos;
 

@@ -3,7 +3,7 @@ namespace GalleVo.ProArray.Runtime.Attribute
     /// <summary>
     /// Carries no data; only its presence on a field matters.
     /// </summary>
-    public class ToggleBoolAttribute : UnityEngine.PropertyAttribute
+    public partial class ToggleBoolAttribute : UnityEngine.PropertyAttribute
     {
     }
 }

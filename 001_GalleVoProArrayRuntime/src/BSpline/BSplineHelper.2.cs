@@ -8,7 +8,7 @@ namespace GalleVo.ProArray.Runtime.BSpline
     /// Points are grouped in threes: anchors sit at indices 0, 3, 6 and so on, with handles between
     /// them. There is one mode per anchor; handle 3k-1, anchor 3k and handle 3k+1 all share mode k.
     /// </summary>
-    public class BSplineHelper
+    public partial class BSplineHelper
     {
         public static int ControlPointCount(ProArrayHandler handler)
         {

@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace GalleVo.ProArray.Runtime.BSpline
 {
-    public class BSplineHelper
+    public partial class BSplineHelper
     {
         /// <summary>
         /// Position is taken in world space but rotation in local space. There is one node per

@@ -1,7 +1,7 @@
 using UnityEngine;
 namespace GalleVo.ProArray.Runtime.BSpline
 {
-    public static class Bezier
+    public partial class Bezier
     {
 
         public static Vector3 GetPoint(Vector3 p0, Vector3 p1, Vector3 p2, float t)

@@ -8,7 +8,7 @@ namespace GalleVo.ProArray.Runtime.BSpline
     /// Cubic curve through p0 to p3; length stays zero until CalculateLengthAndCache runs.
     /// </summary>
     [Serializable]
-    public class Bezier : ISpline
+    public partial class Bezier : ISpline
     {
         public Vector3 p0, p1, p2, p3;
         public float length;

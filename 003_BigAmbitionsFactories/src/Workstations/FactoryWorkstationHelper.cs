@@ -70,7 +70,7 @@ namespace BigAmbitions.Factories.Workstations
 
             var itemRowType = ItemsGetter.GetByName(itemName).type;
             // Non-machine items never belong to a workstation, so the scan is skipped.
-            if ((itemRowType & ItemFlags.Machine) == 0)
+            if ((itemRowType & ItemType.Machine) == 0)
             {
                 return possibleWorkstations;
             }

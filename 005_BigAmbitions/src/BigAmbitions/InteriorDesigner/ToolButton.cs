@@ -34,8 +34,8 @@ namespace BigAmbitions.InteriorDesigner
             {
                 // A manual tool choice clears any queued follow-up tool and its arguments before
                 // switching.
-                IInteriorDesignerTool.toolToOpenAfterUsage = ToolName.None;
-                IInteriorDesignerTool.toolToOpenAfterUsageArguments = null;
+                Tools.IInteriorDesignerTool.toolToOpenAfterUsage = ToolName.None;
+                Tools.IInteriorDesignerTool.toolToOpenAfterUsageArguments = null;
                 selectTool.Invoke(toolName);
             });
             SetSelected(false);

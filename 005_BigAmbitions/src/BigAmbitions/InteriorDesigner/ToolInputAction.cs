@@ -18,5 +18,6 @@ namespace BigAmbitions.InteriorDesigner
         Delete = 10,
         Cache = 11,
         StartAltBehavior = 12,
+        Stop = 13,
     }
 }

@@ -16,6 +16,6 @@ namespace BigAmbitions.PlacementSystem
 	public interface IBuildingGrid
 	{
 		void ShowGrid(GridType type, int heightIndex = 0);
-		void HideGrid(GridType type, int heightIndex = 0);
+		void HideGrid(GridType type = GridType.Both, int heightIndex = 0);
 	}
 }

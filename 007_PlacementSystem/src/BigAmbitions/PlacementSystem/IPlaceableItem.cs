@@ -26,7 +26,7 @@ namespace BigAmbitions.PlacementSystem
 		/// depth limit.
 		/// </summary>
 		IPlaceableItem[] GetChildPlaceableItems();
-		IEnumerable<AttachmentPoint> GetAvailableAttachmentPoints(AttachmentPointType type);
+		IEnumerable<AttachmentPoint> GetAvailableAttachmentPoints(AttachmentPointType type = ~default(AttachmentPointType));
 		void ToggleAttachmentPoints(AttachmentPointType typeToToggle, bool show);
 		void Outline(Color32 outlineColor);
 		void RemoveOutline();

@@ -319,7 +319,7 @@ namespace BigAmbitions.PlacementSystem
                     CheckRotation(ray);
                     // The free-rotate branch returns before any raycast, so the item keeps its
                     // position and only validity is refreshed after the rotation.
-                    if ((ItemCached.type & Type.OnlyParentCollidable) > 0)
+                    if ((ItemCached.type & ItemType.OnlyParentCollidable) > 0)
                     {
                         IsNewItemPlacementValid = true;
                     }
@@ -461,7 +461,7 @@ namespace BigAmbitions.PlacementSystem
 
             if (FreeRotateInputTriggering)
             {
-                if ((ItemCached.type & Type.OnlyParentCollidable) > 0)
+                if ((ItemCached.type & ItemType.OnlyParentCollidable) > 0)
                 {
                     IsNewItemPlacementValid = true;
                 }
@@ -536,7 +536,7 @@ namespace BigAmbitions.PlacementSystem
         {
             TransformCached.position = newPosition;
             // Items flagged OnlyParentCollidable skip collision checks and are always valid.
-            if ((ItemCached.type & Type.OnlyParentCollidable) > 0)
+            if ((ItemCached.type & ItemType.OnlyParentCollidable) > 0)
             {
                 IsNewItemPlacementValid = true;
                 return;

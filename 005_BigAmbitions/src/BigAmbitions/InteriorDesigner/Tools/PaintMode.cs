@@ -1,6 +1,3 @@
-using BigAmbitions.HelperScripts.Data.Static.Constants;
-using BigAmbitions.HelperScripts.Data.Static.Enums;
-using HGExtensions;
 using UnityEngine;
 
 namespace BigAmbitions.InteriorDesigner.Tools
@@ -10,7 +7,7 @@ namespace BigAmbitions.InteriorDesigner.Tools
     /// </summary>
     public enum PaintMode
     {
-        Default,
+        Individual,
         Neighbors
     }
 }

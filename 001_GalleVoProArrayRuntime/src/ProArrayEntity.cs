@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace GalleVo.ProArray.Runtime
+{
+    /// <summary>
+    /// Marks a copy made by ProArrayHandler.
+    /// </summary>
+    public class ProArrayEntity : MonoBehaviour
+    {
+    }
+}

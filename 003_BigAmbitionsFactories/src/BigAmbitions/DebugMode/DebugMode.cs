@@ -1,0 +1,7 @@
+namespace BigAmbitions.DebugMode
+{
+    public enum DebugMode
+    {
+        DeveloperMode
+    }
+}

@@ -1,0 +1,32 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace BigAmbitions.Items
+{
+    /// <summary>
+    /// The saved state of one placed item.
+    /// </summary>
+    [Serializable]
+    public class ItemInstance
+    {
+        public string id;
+        public string itemName;
+        public Vector3 position;
+        public float yRotation;
+        public List<AttachableChild> stackedItems = new List<AttachableChild>();
+
+        [NonSerialized] public Item ItemCached;
+    }
+
+    /// <summary>
+    /// An item stacked on one of its parent's attachment points.
+    /// </summary>
+    [Serializable]
+    public class AttachableChild
+    {
+        public int attachmentIndex;
+        public string childId;
+        public string childItemName;
+    }
+}

@@ -1,0 +1,11 @@
+namespace BigAmbitions.InputSystem
+{
+    public enum PlayerAction
+    {
+        PrimaryAction,
+        RotateFurniture,
+        InvertRotation,
+        FreePlacement,
+        RotateCamera
+    }
+}
