@@ -16,7 +16,7 @@ namespace UnityEngine
         public static void Start()
         {
             var methods = AppDomain.CurrentDomain.GetAssemblies()
-                .Where(a => !a.IsDynamic)
+                .Where(a => !a.IsDynamic && UsesEngine(a))
                 .SelectMany(SafeTypes)
                 .SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 .Select(m => (method: m, attribute: m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>()))
@@ -34,6 +34,13 @@ namespace UnityEngine
                     p.method.Invoke(null, null);
                 }
             }
+        }
+
+        /// Only the engine and the assemblies built against it (the game's scripts) can carry the attribute.
+        private static bool UsesEngine(Assembly assembly)
+        {
+            Assembly engine = typeof(Player).Assembly;
+            return assembly == engine || assembly.GetReferencedAssemblies().Any(n => n.Name == engine.GetName().Name);
         }
 
         private static IEnumerable<Type> SafeTypes(Assembly assembly)
