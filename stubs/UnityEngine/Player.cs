@@ -15,6 +15,14 @@ namespace UnityEngine
         /// as the engine does when the game starts.
         public static void Start()
         {
+            // The game's scripts may not be loaded yet: load what the engine's users reference.
+            foreach (Assembly user in AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic && UsesEngine(a)).ToArray())
+            {
+                foreach (AssemblyName name in user.GetReferencedAssemblies())
+                {
+                    Assembly.Load(name);
+                }
+            }
             var methods = AppDomain.CurrentDomain.GetAssemblies()
                 .Where(a => !a.IsDynamic && UsesEngine(a))
                 .SelectMany(SafeTypes)
