@@ -239,11 +239,11 @@ namespace GalleVo.ProArray.Runtime.BSpline
             handler.BSplinePoints[handler.BSplinePoints.Length - 2] = point;
             handler.BSplinePoints[handler.BSplinePoints.Length - 3] = point;
 
-            Array.Resize(ref handler.BSplineModes, handler.BSplineModes.Length + 2);
+            Array.Resize(ref handler.BSplineModes, handler.BSplineModes.Length + 1);
             if (handler.BSplineModes.Length > 1)
             {
                 handler.BSplineModes[handler.BSplineModes.Length - 1] = handler.BSplineModes[handler.BSplineModes.Length - 2];
-                EnforceMode(ref handler, handler.BSplineModes.Length - 4);
+                EnforceMode(ref handler, handler.BSplinePoints.Length - 4);
 
                 // A closed shape snaps the new end onto the first point, copies its mode and
                 // re-fits that joint.
@@ -259,15 +259,16 @@ namespace GalleVo.ProArray.Runtime.BSpline
         public static void AddCurveFirst(ref ProArrayHandler handler, Vector3 position)
         {
             Vector3 point = position;
-            Array.Resize(ref handler.BSplinePoints, handler.BSplinePoints.Length + 2);
+            Array.Resize(ref handler.BSplinePoints, handler.BSplinePoints.Length + 3);
             handler.BSplinePoints[handler.BSplinePoints.Length - 1] = point;
             handler.BSplinePoints[handler.BSplinePoints.Length - 2] = point;
+            handler.BSplinePoints[handler.BSplinePoints.Length - 3] = point;
 
             Array.Resize(ref handler.BSplineModes, handler.BSplineModes.Length + 1);
             if (handler.BSplineModes.Length > 1)
             {
                 handler.BSplineModes[handler.BSplineModes.Length - 1] = handler.BSplineModes[handler.BSplineModes.Length - 2];
-                EnforceMode(ref handler, handler.BSplineModes.Length - 4);
+                EnforceMode(ref handler, handler.BSplinePoints.Length - 4);
 
                 if (handler.ClosedShape)
                 {
@@ -281,15 +282,16 @@ namespace GalleVo.ProArray.Runtime.BSpline
         public static void AddCurveLast(ref ProArrayHandler handler, Vector3 position)
         {
             Vector3 point = position;
-            Array.Resize(ref handler.BSplinePoints, handler.BSplinePoints.Length + 2);
+            Array.Resize(ref handler.BSplinePoints, handler.BSplinePoints.Length + 3);
             handler.BSplinePoints[handler.BSplinePoints.Length - 1] = point;
             handler.BSplinePoints[handler.BSplinePoints.Length - 2] = point;
+            handler.BSplinePoints[handler.BSplinePoints.Length - 3] = point;
 
             Array.Resize(ref handler.BSplineModes, handler.BSplineModes.Length + 1);
             if (handler.BSplineModes.Length > 1)
             {
                 handler.BSplineModes[handler.BSplineModes.Length - 1] = handler.BSplineModes[handler.BSplineModes.Length - 2];
-                EnforceMode(ref handler, handler.BSplineModes.Length - 4);
+                EnforceMode(ref handler, handler.BSplinePoints.Length - 4);
 
                 if (handler.ClosedShape)
                 {
@@ -346,7 +348,7 @@ namespace GalleVo.ProArray.Runtime.BSpline
 
             Array.Resize(ref handler.BSplineModes, handler.BSplineModes.Length + 1);
             handler.BSplineModes[handler.BSplineModes.Length - 1] = handler.BSplineModes[handler.BSplineModes.Length - 2];
-            EnforceMode(ref handler, handler.BSplineModes.Length - 4);
+            EnforceMode(ref handler, handler.BSplinePoints.Length - 4);
 
             if (handler.ClosedShape)
             {
@@ -389,11 +391,11 @@ namespace GalleVo.ProArray.Runtime.BSpline
                 else
                 {
                     // Removes the handle before, the anchor and the handle after, since each
-                    // removal shifts the next one into index-1.
+                    // removal shifts the next one into index-1, and the anchor's own mode.
                     subs.RemoveAt(index - 1);
                     subs.RemoveAt(index - 1);
                     subs.RemoveAt(index - 1);
-                    modes.RemoveAt(modeIndex - 1);
+                    modes.RemoveAt(modeIndex);
                 }
                 handler.BSplinePoints = subs.ToArray();
                 handler.BSplineModes = modes.ToArray();
