@@ -9,6 +9,7 @@ namespace BigAmbitions.Items
     public enum AttachmentPointType
     {
         None = 0,
-        Machine = 1 << 0
+        Machine = 1 << 0,
+        Shelf = 1 << 1
     }
 }
