@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace BigAmbitions.Items
@@ -16,5 +17,10 @@ namespace BigAmbitions.Items
         /// </summary>
         public float gridSize = 0.5f;
         public float degreesPerRotation = 90f;
+        /// <summary>
+        /// The channels the player can paint, and the colours the item has in them unpainted.
+        /// </summary>
+        public CustomColorChannel supportedColorChannels;
+        public List<CustomColor> originalColors = new List<CustomColor>();
     }
 }

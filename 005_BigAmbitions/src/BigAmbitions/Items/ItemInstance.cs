@@ -15,6 +15,7 @@ namespace BigAmbitions.Items
         public Vector3 position;
         public float yRotation;
         public List<AttachableChild> stackedItems = new List<AttachableChild>();
+        public List<CustomColor> customColors = new List<CustomColor>();
 
         [NonSerialized] public Item ItemCached;
     }

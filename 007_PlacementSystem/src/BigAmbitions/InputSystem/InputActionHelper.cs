@@ -15,7 +15,14 @@ namespace BigAmbitions.InputSystem
             { PlayerAction.RotateFurniture, KeyCode.R },
             { PlayerAction.InvertRotation, KeyCode.LeftShift },
             { PlayerAction.FreePlacement, KeyCode.LeftAlt },
-            { PlayerAction.RotateCamera, KeyCode.Mouse1 }
+            { PlayerAction.RotateCamera, KeyCode.Mouse1 },
+            { PlayerAction.Cancel, KeyCode.Escape },
+            { PlayerAction.Undo, KeyCode.Z },
+            { PlayerAction.Redo, KeyCode.Y },
+            { PlayerAction.Delete, KeyCode.Delete },
+            { PlayerAction.SpecialBehavior, KeyCode.LeftShift },
+            { PlayerAction.AltBehavior, KeyCode.LeftAlt },
+            { PlayerAction.Interact, KeyCode.E }
         };
 
         /// <summary>

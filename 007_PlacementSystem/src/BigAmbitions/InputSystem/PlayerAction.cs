@@ -6,6 +6,13 @@ namespace BigAmbitions.InputSystem
         RotateFurniture,
         InvertRotation,
         FreePlacement,
-        RotateCamera
+        RotateCamera,
+        Cancel,
+        Undo,
+        Redo,
+        Delete,
+        SpecialBehavior,
+        AltBehavior,
+        Interact
     }
 }
