@@ -175,6 +175,20 @@ namespace Game.Tests
             return item;
         }
 
+        /// An item on a new attachment point of the parent, as placing it there leaves it.
+        public ItemController Stack(string itemName, ItemController parent, Vector3 localPosition)
+        {
+            var go = new GameObject("Point") { layer = LayerHelper.GuidersLayerIndex };
+            go.transform.SetParent(parent.transform);
+            go.transform.localPosition = localPosition;
+            go.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.02f, 0.4f);
+            var point = go.AddComponent<AttachmentPoint>();
+            point.AttachmentPointType = AttachmentPointType.Machine;
+            ItemController item = Item(itemName, go.transform.position);
+            PlacementSystem.SetItemPosition(item, go.transform.position, Quaternion.identity, 0f, parent, point, false);
+            return item;
+        }
+
         public void Hover(Vector3 world)
         {
             Player.SetMousePosition(Camera.WorldToScreenPoint(world));

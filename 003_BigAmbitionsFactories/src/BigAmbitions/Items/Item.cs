@@ -22,5 +22,20 @@ namespace BigAmbitions.Items
         /// </summary>
         public CustomColorChannel supportedColorChannels;
         public List<CustomColor> originalColors = new List<CustomColor>();
+        /// <summary>
+        /// What the item costs to buy, and what it brings back when sold.
+        /// </summary>
+        public float price;
+        /// <summary>
+        /// How many units of cargo the item holds; 0 for an item that holds none.
+        /// </summary>
+        public int cargoCapacity;
+        public bool isProducer;
+        public bool isSecurityCamera;
+        /// <summary>
+        /// Where the item's queue stands unless the player moved it, from the item; empty for an
+        /// item without a queue.
+        /// </summary>
+        public List<Vector3> queueAnchors = new List<Vector3>();
     }
 }

@@ -8,6 +8,7 @@ namespace BigAmbitions.Items
         None = 0,
         Machine = 1 << 0,
         OnlyParentCollidable = 1 << 1,
-        Embedded = 1 << 2
+        Embedded = 1 << 2,
+        Box = 1 << 3
     }
 }

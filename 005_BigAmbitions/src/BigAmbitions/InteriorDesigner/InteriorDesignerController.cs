@@ -16,7 +16,7 @@ namespace BigAmbitions.InteriorDesigner
     /// undo and redo, and fills the hooks through which they reach the building, its items and the
     /// money.
     /// </summary>
-    public class InteriorDesignerController : MonoBehaviour
+    public partial class InteriorDesignerController : MonoBehaviour
     {
         public Transform buildingRoot;
         public float balance;
@@ -75,6 +75,7 @@ namespace BigAmbitions.InteriorDesigner
             };
             _tools[ToolName.TimeOfDay] = new TimeOfDayTool();
             _tools[ToolName.SaveBlueprint] = new SaveBlueprintTool();
+            CreateItemTools();
         }
 
         private InteriorElementTool CreateInteriorElementTool(int layerMask, PaintMode paintMode)
@@ -113,6 +114,8 @@ namespace BigAmbitions.InteriorDesigner
 
             ColoringRevertibleAction.applyColors = (index, colors) => SetColors(index, colors, x => x.newColor);
             ColoringRevertibleAction.undoColors = (index, colors) => SetColors(index, colors, x => x.initialColor);
+
+            SetItemHooks();
         }
 
         /// <summary>
