@@ -1,11 +1,11 @@
 using System;
-using System.IO;
 using System.Linq;
 using BigAmbitions.GameAnalytics;
 using Unity.Services.Analytics;
 using UnityEngine;
 using UnityEngine.CrashReportHandler;
 using Xunit;
+using static Game.Tests.Logs;
 
 namespace Game.Tests
 {
@@ -31,27 +31,11 @@ namespace Game.Tests
 
         static string Events() => string.Join("\n", AnalyticsService.Instance.RecordedEvents);
 
-        static string Logged(Action action)
-        {
-            TextWriter previous = Console.Out;
-            var log = new StringWriter();
-            Console.SetOut(log);
-            try
-            {
-                action();
-            }
-            finally
-            {
-                Console.SetOut(previous);
-            }
-            return log.ToString();
-        }
-
         [Fact]
         public void EveryTrackMethodRecordsItsEventWithConsent()
         {
             Start(1);
-            string log = Logged(() =>
+            string log = Log(() =>
             {
                 GameAnalytics.TrackAgeChange(30);
                 GameAnalytics.TrackEnterBuilding("1 Main St", "Shop", "Van");

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using AI.Citizens;
 using BA_Packages.Rivals.Scripts;
@@ -9,6 +8,7 @@ using BigAmbitions.Characters.Skills;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
 using Xunit;
+using static Game.Tests.Logs;
 using Random = System.Random;
 
 namespace Game.Tests
@@ -85,18 +85,7 @@ namespace Game.Tests
 
         static string[] Validate(Component variant)
         {
-            TextWriter previous = Console.Out;
-            var log = new StringWriter();
-            Console.SetOut(log);
-            try
-            {
-                variant.SendMessage("OnValidate");
-            }
-            finally
-            {
-                Console.SetOut(previous);
-            }
-            return log.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries).Select(l => l.Trim()).ToArray();
+            return Log(() => variant.SendMessage("OnValidate")).Split('\n', StringSplitOptions.RemoveEmptyEntries).Select(l => l.Trim()).ToArray();
         }
 
         [Fact]

@@ -5,8 +5,10 @@ using BigAmbitions.InteriorDesigner.Tools;
 using BigAmbitions.Items;
 using BigAmbitions.PlacementSystem;
 using UnityEngine;
+using Example;
 using Xunit;
-using static Game.Tests.DesignerScene;
+using static Example.DesignerScene;
+using static Game.Tests.Logs;
 using IInteriorDesignerTool = BigAmbitions.InteriorDesigner.Tools.IInteriorDesignerTool;
 
 namespace Game.Tests

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using BigAmbitions.InteriorDesigner;
@@ -10,6 +9,7 @@ using Buildings.Indoors;
 using UnityEngine;
 using UnityEngine.Rendering;
 using Xunit;
+using static Game.Tests.Logs;
 using MaterialType = InteriorMaterialPreset.MaterialType;
 
 namespace Game.Tests
@@ -97,22 +97,6 @@ namespace Game.Tests
         private static Material Slot(InteriorElement element, int index) => element.elementRenderer.sharedMaterials[index];
 
         private static void Near(Vector3 expected, Vector3 actual) => Assert.True(expected == actual, $"expected {expected}, got {actual}");
-
-        private static string CaptureLog(Action action)
-        {
-            TextWriter original = Console.Out;
-            var log = new StringWriter();
-            Console.SetOut(log);
-            try
-            {
-                action();
-            }
-            finally
-            {
-                Console.SetOut(original);
-            }
-            return log.ToString();
-        }
 
         [Fact]
         public void AwakeGivesEverySlotACachedInstanceAndExtractsTheWallShadow()
@@ -205,7 +189,7 @@ namespace Game.Tests
 
             design.materials[0].MaterialID = "gone";
             design.materials[1].ColorIndex = 1;
-            string log = CaptureLog(() => target.Deserialize(design));
+            string log = Log(() => target.Deserialize(design));
             Assert.Contains("Warning: Material id gone not found", log);
             Assert.Equal(1, target.GetMaterialColorIndex(0));
             Assert.Equal(1, target.GetMaterialColorIndex(1));
@@ -239,7 +223,7 @@ namespace Game.Tests
             // A hit on a box collider carries no triangle.
             Assert.True(Physics.Raycast(new Vector3(0.2f, 0.2f, -5), Vector3.forward, out RaycastHit box));
             int index = 0;
-            Assert.Contains("Error: Triangle index -1", CaptureLog(() => index = wall.GetSubMeshIndexFromRaycastHit(box)));
+            Assert.Contains("Error: Triangle index -1", Log(() => index = wall.GetSubMeshIndexFromRaycastHit(box)));
             Assert.Equal(-1, index);
 
             var eyedropper = new EyedropperTool();
@@ -299,7 +283,7 @@ namespace Game.Tests
             InteriorElement far = Wall(new Vector3(4, 0, 3), 0, building);
             a.UUID = "kept";
 
-            string log = CaptureLog(() => InteriorElementsHelper.UpdateFloorWallNeighbors(building));
+            string log = Log(() => InteriorElementsHelper.UpdateFloorWallNeighbors(building));
 
             InteriorElement[] all = building.GetComponentsInChildren<InteriorElement>();
             Assert.Equal("kept", a.UUID);

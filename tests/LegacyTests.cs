@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using BigAmbitions.SaveSystem.Legacy;
 using OdinSerializer;
 using Xunit;
+using static Game.Tests.Logs;
 
 namespace Game.Tests
 {
@@ -67,20 +67,9 @@ namespace Game.Tests
         /// </summary>
         static Save Load(string json, out string log, params ILegacyMapper[] mappers)
         {
-            var writer = new StringWriter();
-            var (output, error) = (Console.Out, Console.Error);
-            Console.SetOut(writer);
-            Console.SetError(writer);
-            try
-            {
-                return Load(json, mappers);
-            }
-            finally
-            {
-                Console.SetOut(output);
-                Console.SetError(error);
-                log = writer.ToString();
-            }
+            Save save = null;
+            log = Log(() => save = Load(json, mappers));
+            return save;
         }
 
         [Fact]

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using BigAmbitions.InteriorDesigner;
 using BigAmbitions.InteriorDesigner.InteriorElements;
@@ -10,7 +9,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-namespace Game.Tests
+namespace Example
 {
     /// <summary>
     /// A small building for the designer, made in code as the host would load it: a camera, an
@@ -236,21 +235,5 @@ namespace Game.Tests
         public static int ColorIndex(InteriorElement element) => element.materialData[0].colorIndex;
 
         public static string PresetId(InteriorElement element) => element.materialData[0].preset.uuid;
-
-        public static string Log(Action action)
-        {
-            TextWriter original = Console.Out;
-            var log = new StringWriter();
-            Console.SetOut(log);
-            try
-            {
-                action();
-            }
-            finally
-            {
-                Console.SetOut(original);
-            }
-            return log.ToString();
-        }
     }
 }
