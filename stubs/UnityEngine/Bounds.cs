@@ -87,11 +87,6 @@ namespace UnityEngine
             return Vector3.Min(Vector3.Max(point, min), max);
         }
 
-        public float SqrDistance(Vector3 point)
-        {
-            return (ClosestPoint(point) - point).sqrMagnitude;
-        }
-
         public bool IntersectRay(Ray ray)
         {
             return IntersectRay(ray, out float _);

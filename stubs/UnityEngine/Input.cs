@@ -61,8 +61,6 @@ namespace UnityEngine
             mousePosition = Vector3.zero;
         }
 
-        public static bool anyKey => Held.Count > 0;
-
         public static bool GetKey(KeyCode key)
         {
             return Held.Contains(key);

@@ -6,7 +6,6 @@ namespace UnityEngine
     public static class Mathf
     {
         public const float PI = MathF.PI;
-        public const float Infinity = float.PositiveInfinity;
         public const float NegativeInfinity = float.NegativeInfinity;
         public const float Deg2Rad = MathF.PI / 180f;
         public const float Rad2Deg = 180f / MathF.PI;
@@ -72,11 +71,6 @@ namespace UnityEngine
             return (int)MathF.Floor(f);
         }
 
-        public static int CeilToInt(float f)
-        {
-            return (int)MathF.Ceiling(f);
-        }
-
         public static int RoundToInt(float f)
         {
             return (int)MathF.Round(f, MidpointRounding.ToEven);
@@ -137,20 +131,6 @@ namespace UnityEngine
                 delta -= 360f;
             }
             return delta;
-        }
-
-        public static float LerpAngle(float a, float b, float t)
-        {
-            return a + DeltaAngle(a, b) * Clamp01(t);
-        }
-
-        public static float MoveTowards(float current, float target, float maxDelta)
-        {
-            if (MathF.Abs(target - current) <= maxDelta)
-            {
-                return target;
-            }
-            return current + Sign(target - current) * maxDelta;
         }
     }
 }

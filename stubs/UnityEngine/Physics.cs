@@ -27,8 +27,6 @@ namespace UnityEngine
     {
         private bool isEnabled = true;
 
-        public bool isTrigger;
-
         public bool enabled
         {
             get => isEnabled;

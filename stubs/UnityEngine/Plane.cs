@@ -39,11 +39,6 @@ namespace UnityEngine
             set { m_Distance = value; }
         }
 
-        public float GetDistanceToPoint(Vector3 point)
-        {
-            return Vector3.Dot(m_Normal, point) + m_Distance;
-        }
-
         public bool GetSide(Vector3 point)
         {
             return Vector3.Dot(m_Normal, point) + m_Distance > 0f;

@@ -135,12 +135,6 @@ namespace UnityEngine
             Input.Release(key);
         }
 
-        public static void SetScreenSize(int width, int height)
-        {
-            Screen.width = width;
-            Screen.height = height;
-        }
-
         /// Whether the game runs inside the editor (Application.isEditor).
         public static bool InEditor
         {
@@ -264,26 +258,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value)
         {
             Values[key] = value;
-        }
-
-        public static string GetString(string key, string defaultValue = "")
-        {
-            return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
-        }
-
-        public static void SetString(string key, string value)
-        {
-            Values[key] = value;
-        }
-
-        public static bool HasKey(string key)
-        {
-            return Values.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            Values.Remove(key);
         }
 
         public static void DeleteAll()

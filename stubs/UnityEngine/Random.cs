@@ -5,11 +5,6 @@ namespace UnityEngine
     {
         private static System.Random s_Generator = new System.Random();
 
-        public static void InitState(int seed)
-        {
-            s_Generator = new System.Random(seed);
-        }
-
         public static float value => s_Generator.Next(0, 16777217) / 16777216f;
 
         public static float Range(float minInclusive, float maxInclusive)

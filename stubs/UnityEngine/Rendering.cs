@@ -68,11 +68,6 @@ namespace UnityEngine
             Globals[id] = value;
         }
 
-        public static Vector4 GetGlobalVector(int id)
-        {
-            return Globals.TryGetValue(id, out Vector4 v) ? v : Vector4.zero;
-        }
-
         internal static void ClearGlobals()
         {
             Globals.Clear();
@@ -109,8 +104,6 @@ namespace UnityEngine
         {
             return properties.TryGetValue(id, out object v) && v is T t ? t : default;
         }
-
-        public bool HasProperty(int id) => properties.ContainsKey(id);
 
         public void SetTexture(int id, Texture value) => properties[id] = value;
         public void SetTexture(string name, Texture value) => SetTexture(Shader.PropertyToID(name), value);
@@ -152,19 +145,6 @@ namespace UnityEngine
 
     public class Gradient
     {
-        public Color[] colors = new Color[0];
-
-        /// Even steps between the colours.
-        public Color Evaluate(float time)
-        {
-            if (colors.Length == 0)
-            {
-                return Color.white;
-            }
-            float scaled = Mathf.Clamp01(time) * (colors.Length - 1);
-            int i = Mathf.Min((int)scaled, colors.Length - 2 < 0 ? 0 : colors.Length - 2);
-            return colors.Length == 1 ? colors[0] : Color.Lerp(colors[i], colors[i + 1], scaled - i);
-        }
     }
 
     public class Mesh : Object
@@ -234,21 +214,6 @@ namespace UnityEngine
                 return b;
             }
         }
-
-        /// Face normals averaged per vertex.
-        public void RecalculateNormals()
-        {
-            var sums = new Vector3[vertices.Length];
-            int[] all = triangles;
-            for (int i = 0; i + 2 < all.Length; i += 3)
-            {
-                Vector3 n = Vector3.Cross(vertices[all[i + 1]] - vertices[all[i]], vertices[all[i + 2]] - vertices[all[i]]);
-                sums[all[i]] += n;
-                sums[all[i + 1]] += n;
-                sums[all[i + 2]] += n;
-            }
-            normals = sums.Select(n => n.normalized).ToArray();
-        }
     }
 
     public class MeshFilter : Component
@@ -282,12 +247,6 @@ namespace UnityEngine
             set => materials = value.ToArray();
         }
 
-        public Material sharedMaterial
-        {
-            get => materials.Length > 0 ? materials[0] : null;
-            set => materials = new[] { value };
-        }
-
         /// The world bounds of the mesh this renderer draws.
         public Bounds bounds
         {
@@ -307,7 +266,6 @@ namespace UnityEngine
     {
         public Mesh sharedMesh;
         public Transform rootBone;
-        public Transform[] bones = new Transform[0];
     }
 
     public static class Gizmos

@@ -70,11 +70,6 @@ namespace UnityEngine
             }
         }
 
-        public void SetAsLastSibling()
-        {
-            SetSiblingIndex(int.MaxValue);
-        }
-
         public IEnumerator GetEnumerator()
         {
             return Children.ToArray().GetEnumerator();
@@ -92,18 +87,6 @@ namespace UnityEngine
                 }
             }
             return current;
-        }
-
-        public bool IsChildOf(Transform other)
-        {
-            for (Transform t = this; t != null; t = t.parentTransform)
-            {
-                if (t == other)
-                {
-                    return true;
-                }
-            }
-            return false;
         }
 
         public void SetParent(Transform newParent)
@@ -173,12 +156,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get => localRotationValue.eulerAngles;
-            set => localRotation = Quaternion.Euler(value);
-        }
-
         public Vector3 position
         {
             get => parentTransform == null ? localPositionValue : parentTransform.TransformPoint(localPositionValue);
@@ -241,16 +218,6 @@ namespace UnityEngine
             Vector3 local = localRotationValue * Vector3.Scale(localScaleValue, vector);
             return parentTransform == null ? local : parentTransform.TransformVector(local);
         }
-
-        public Vector3 TransformDirection(Vector3 direction)
-        {
-            return rotation * direction;
-        }
-
-        public Vector3 InverseTransformDirection(Vector3 direction)
-        {
-            return Quaternion.Inverse(rotation) * direction;
-        }
     }
 
     public class RectTransform : Transform
@@ -264,12 +231,6 @@ namespace UnityEngine
 
         /// The rectangle in local space around the pivot; anchors are not laid out (no canvas scaler).
         public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
-
-        public Vector2 anchoredPosition
-        {
-            get => localPosition;
-            set => localPosition = new Vector3(value.x, value.y, localPosition.z);
-        }
 
         /// Screen-space rectangle of an overlay UI element: its world position is in pixels.
         internal Rect ScreenRect
