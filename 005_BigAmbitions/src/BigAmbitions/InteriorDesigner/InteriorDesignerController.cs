@@ -174,10 +174,7 @@ namespace BigAmbitions.InteriorDesigner
 
             if (InputActionHelper.Pressed(PlayerAction.Cancel))
             {
-                if (!tool.HandleEsc())
-                {
-                    SelectTool(ToolName.None);
-                }
+                tool.HandleEsc();
                 return;
             }
 
