@@ -265,7 +265,7 @@ namespace UnityEngine
             {
                 return false;
             }
-            return field.IsPublic || field.IsDefined(typeof(SerializeField)) || field.DeclaringType == typeof(Object) || field.DeclaringType == typeof(Transform) || field.DeclaringType == typeof(RectTransform);
+            return field.IsPublic || field.IsDefined(typeof(SerializeField));
         }
 
         internal static void CopyFields(object source, object target, Dictionary<Object, Object> map)
