@@ -8,13 +8,7 @@ namespace DG.Tweening
         // Rotates to the end angles along the shortest path.
         public static Tween DORotate(this Transform target, Vector3 endValue, float duration)
         {
-            Quaternion from = Quaternion.identity;
-            Quaternion to = Quaternion.Euler(endValue);
-            var tween = new Tween(target, duration,
-                () => from = target.rotation,
-                t => target.rotation = t >= 1f ? to : Quaternion.Slerp(from, to, t));
-            TweenRunner.Add(tween);
-            return tween;
+            return target.DORotateQuaternion(Quaternion.Euler(endValue), duration);
         }
 
         public static Tween DORotateQuaternion(this Transform target, Quaternion endValue, float duration)
