@@ -1,4 +1,5 @@
 // Stand-in for the engine's Vector4 (UnityEngine): the four-component vector that shader property calls take.
+using System;
 using System.Globalization;
 
 namespace UnityEngine
