@@ -101,6 +101,7 @@ namespace Game.Tests
         [Fact]
         public void AwakeGivesEverySlotACachedInstanceAndExtractsTheWallShadow()
         {
+            Player.Start();
             InteriorElement inner = Wall(Vector3.zero, changeable: 0);
             InteriorElement other = Wall(new Vector3(5, 0, 0), changeable: 0);
             InteriorElement exterior = Element(MaterialType.Wall, new Vector3(10, 0, 0), 0, null, true, 0, 1);
@@ -121,7 +122,7 @@ namespace Game.Tests
             var caster = inner.transform.GetChild(0).GetComponent<MeshRenderer>();
             Assert.Equal(ShadowCastingMode.ShadowsOnly, caster.shadowCastingMode);
             Assert.Same(inner.meshFilter.sharedMesh, caster.GetComponent<MeshFilter>().sharedMesh);
-            Assert.Equal(2, caster.sharedMaterials.Length);
+            Assert.Equal(new[] { "ShadowOnlyMaterial", "ShadowOnlyMaterial" }, caster.sharedMaterials.Select(m => m?.name));
         }
 
         [Fact]

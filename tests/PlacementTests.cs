@@ -295,6 +295,9 @@ namespace Game.Tests
             var other = Point<AttachmentPoint>(shelf, AttachmentPointType.Shelf, new Vector3(-0.25f, 1.01f, 0));
             var point = Point<AttachmentPoint>(shelf, AttachmentPointType.Machine, new Vector3(0.25f, 1.01f, 0));
             var box = Spawn("Box", new Vector3(3, 0, -2));
+            // Moving the shelf hides its points while it is held; putting it down shows them again.
+            PlacementSystem.StartPlacingItem(shelf);
+            PlacementSystem.StopPlacingItem();
             PlacementSystem.StartPlacingItem(box);
             Move(new Vector3(-2, 0, -2));
             Move(other.transform.position);

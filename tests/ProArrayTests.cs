@@ -337,6 +337,15 @@ namespace Game.Tests
             {
                 Near(ring[i], Copies(handler)[i].transform.localPosition);
             }
+
+            // A closed shape's last copy does not land on the first one's joint.
+            handler.FillType = FillType.Curve;
+            handler.ClosedShape = true;
+            handler.UpdateArrayObjectProperty();
+            for (int i = 0; i < 4; i++)
+            {
+                Near(BSplineHelper.GetPoint(handler, i / 4f), Copies(handler)[i].transform.position);
+            }
         }
 
         // P4 ---------------------------------------------------------------------------------
@@ -376,6 +385,13 @@ namespace Game.Tests
             Player.Frame();
             Assert.False(kept);
             Assert.Equal(new[] { 0, 1, 2, 3 }, Active(handler));
+
+            // An array inside another array's copy: its target is a copy itself, and the mask leaves it.
+            var nested = new GameObject("Nested").AddComponent<ProArrayEntity>();
+            nested.transform.position = X(5f);
+            handler.Target = nested.transform;
+            handler.UpdateArrayObjectProperty();
+            Assert.True(nested.gameObject.activeSelf);
         }
 
         [Fact]

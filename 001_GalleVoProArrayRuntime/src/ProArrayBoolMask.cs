@@ -66,7 +66,7 @@ namespace GalleVo.ProArray.Runtime
 
             foreach (var entity in entities)
             {
-                if (target == entity) continue;
+                if (target == entity.transform) continue;
                 if (entity.GetComponent<ProArrayIgnore>()) continue;
 
                 var meshFilter = TargetObject.GetComponent<MeshFilter>();

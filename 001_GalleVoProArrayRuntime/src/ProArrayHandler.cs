@@ -65,7 +65,7 @@ namespace GalleVo.ProArray.Runtime
             switch (FillType)
             {
                 case FillType.Curve:
-                    copy.position = BSplineHelper.GetPoint(this, Count > 1 ? i / (Count - 1f) : 0f);
+                    copy.position = BSplineHelper.GetPoint(this, Count > 1 ? i / (ClosedShape ? Count : Count - 1f) : 0f);
                     break;
                 case FillType.Box:
                     copy.localPosition = new Vector3(i, 0f, 0f);

@@ -25,6 +25,7 @@ namespace BigAmbitions
             FactoriesHelper.OnRecipesLoaded(LoadAll<Recipe>(FactoriesHelper.AddressableLabel));
             FactoryWorkstationHelper.OnFactoryWorkstationsLoaded(LoadAll<FactoryWorkstation>(FactoryWorkstationHelper.AddressableLabel));
             InteriorElementsHelper.Init();
+            InteriorElement.SetShadowOnlyMaterial(Addressables.LoadAssetAsync<Material>("ShadowOnlyMaterial").WaitForCompletion());
             UnityInitialization.Initialize("production");
             GameCrashReportHelper.ApplyCrashConsent();
         }

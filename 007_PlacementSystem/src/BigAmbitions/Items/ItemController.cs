@@ -150,6 +150,7 @@ namespace BigAmbitions.Items
 
         public void OnItemPlacementFinished()
         {
+            ToggleAttachmentPoints(~default(AttachmentPointType), true);
         }
 
         public Transform GetAlignmentTransform()
