@@ -113,6 +113,13 @@ namespace Game.Tests
             Assert.True(chair == null);
             Assert.Equal(880f, Controller.balance);
 
+            // Without the money, nothing is made.
+            Controller.balance = 100f;
+            int count = Controller.items.Count;
+            Assert.Contains("interior_designer_not_enough_money", Log(() => Controller.BuyItem("Table")));
+            Assert.Equal(count, Controller.items.Count);
+            Assert.False(PlacementSystem.IsInPlacementMode);
+
             // The furniture tool picks an item up on a short right click, not on a drag.
             scene.ClickButton(ToolName.Furniture);
             scene.Hover(Body(table));
@@ -131,6 +138,7 @@ namespace Game.Tests
             Controller.balance = 2000f;
             ItemController bench = scene.Item("Workbench", new Vector3(-2f, 0f, 0f));
             scene.Stack("Drill", bench, new Vector3(0f, 1.01f, 0f));
+            bench.GetItemInstance().customColors.Add(new CustomColor { channel = CustomColorChannel.Channel2, color = Color.red });
             scene.ClickButton(ToolName.Duplicate);
             Player.KeyDown(KeyCode.LeftShift);
             scene.Click(Body(bench));
@@ -138,6 +146,12 @@ namespace Game.Tests
             ItemController copy = Controller.items[2];
             ItemController drillCopy = Controller.items[3];
             Assert.Same(copy, drillCopy.GetParentPlaceableItem());
+            // The copy shows the original's colours, and its stack is recorded as placing would.
+            CustomColor copiedColor = copy.GetItemInstance().customColors.Single();
+            Assert.Equal((CustomColorChannel.Channel2, Color.red), (copiedColor.channel, copiedColor.color.color));
+            Assert.NotSame(bench.GetItemInstance().customColors[0], copiedColor);
+            AttachableChild record = copy.GetItemInstance().stackedItems.Single();
+            Assert.Equal((0, drillCopy.GetItemInstance().id, "Drill"), (record.attachmentIndex, record.childId, record.childItemName));
 
             scene.Click(new Vector3(1f, 0f, 1f));
             Assert.Equal(1200f, Controller.balance);
@@ -155,6 +169,14 @@ namespace Game.Tests
             scene.Click(new Vector3(1f, 0f, -2f));
             Assert.Equal(700f, Controller.balance);
             Assert.Empty(Controller.items.Last().GetChildPlaceableItems());
+
+            // Without the money, nothing is made.
+            Controller.balance = 100f;
+            int count = Controller.items.Count;
+            scene.ClickButton(ToolName.Duplicate);
+            Assert.Contains("interior_designer_not_enough_money", Log(() => scene.Click(Body(bench))));
+            Assert.Equal(count, Controller.items.Count);
+            Assert.False(PlacementSystem.IsInPlacementMode);
         }
 
         [Fact]
@@ -378,6 +400,11 @@ namespace Game.Tests
             // The one step is the first move.
             Step(KeyCode.Z);
             Assert.True(Near(new Vector3(1f, 0f, 1f), table.transform.position));
+
+            // Reopening used the chained tool up: a purchase placed later stays with the hand.
+            Controller.BuyItem("Chair");
+            scene.Click(new Vector3(-2f, 0f, 0f));
+            Assert.Equal(ToolName.Hand, Controller.CurrentToolName);
         }
     }
 }

@@ -224,6 +224,12 @@ namespace Game.Tests
             Assert.Equal(ToolName.None, IInteriorDesignerTool.toolToOpenAfterUsage);
             var buttons = Object.FindObjectsByType<ToolButton>(FindObjectsSortMode.InstanceID);
             Assert.Equal(new[] { ToolName.Palette }, buttons.Where(b => b.transform.Find("Selected").gameObject.activeSelf).Select(b => b.toolName));
+
+            // Without paintable walls, the floor tool can still be left.
+            foreach (InteriorElement wall in scene.Walls) wall.gameObject.SetActive(false);
+            scene.ClickButton(ToolName.Floor);
+            scene.ClickButton(ToolName.Palette);
+            Assert.Equal(ToolName.Palette, Controller.CurrentToolName);
         }
 
         [Fact]

@@ -19,6 +19,7 @@ namespace BigAmbitions.InteriorDesigner
     public partial class InteriorDesignerController
     {
         private const string BoxItemName = "Box";
+        private const string NotEnoughMoneyErrorKey = "interior_designer_not_enough_money";
         private static readonly Color32 BlueColor = new Color32(0, 0, 255, 255);
         private static readonly Color32 ForSaleColor = new Color32(255, 200, 0, 255);
 
@@ -177,12 +178,18 @@ namespace BigAmbitions.InteriorDesigner
 
         /// <summary>
         /// What the furniture shop does: a new item of that name at the origin, so that cancelling
-        /// its placement destroys it, placed with the hand tool and paid for when placed.
+        /// its placement destroys it, placed with the hand tool and paid for when placed. Without
+        /// the money for it, nothing is made.
         /// </summary>
         public void BuyItem(string itemName)
         {
+            float price = ItemsGetter.GetByName(itemName).price;
+            if (!CanAfford(price))
+            {
+                return;
+            }
+
             int index = CreateItem(itemName);
-            float price = Instance(index).ItemCached.price;
             Tools.IInteriorDesignerTool.moveItemWithHandTool(index, hand => new FurnitureRevertibleAction(index, price, hand), null);
         }
 
@@ -229,10 +236,17 @@ namespace BigAmbitions.InteriorDesigner
 
         /// <summary>
         /// A copy at the origin, with copies of the items stacked on it when asked, placed with the
-        /// hand tool and paid for when placed.
+        /// hand tool and paid for when placed. Without the money for it, nothing is made.
         /// </summary>
         private bool DuplicateItem(int index, bool withStackedItems)
         {
+            ItemController[] originals = withStackedItems ? items[index].GetComponentsInChildren<ItemController>() : new[] { items[index] };
+            float price = originals.Sum(x => x.GetItemInstance().ItemCached.price);
+            if (!CanAfford(price))
+            {
+                return false;
+            }
+
             ItemController copy = Instantiate(items[index], Vector3.zero, items[index].transform.rotation, buildingRoot);
             if (!withStackedItems)
             {
@@ -244,7 +258,17 @@ namespace BigAmbitions.InteriorDesigner
 
             int copyIndex = AddItem(copy);
             int[] childIndices = copy.GetComponentsInChildren<ItemController>().Where(x => x != copy).Select(AddItem).ToArray();
-            float price = childIndices.Append(copyIndex).Sum(x => Instance(x).ItemCached.price);
+            // Each copy shows its original's colours, and each stacked copy is recorded on its parent.
+            ItemController[] copies = copy.GetComponentsInChildren<ItemController>();
+            for (int i = 0; i < copies.Length; i++)
+            {
+                copies[i].GetItemInstance().customColors = originals[i].GetItemInstance().customColors.Select(x => x.Copy()).ToList();
+            }
+            foreach (int childIndex in childIndices)
+            {
+                items[childIndex].GetParentPlaceableItem().GetItemInstance().stackedItems.Add(new AttachableChild
+                    { attachmentIndex = GetAttachmentIndex(childIndex), childId = Instance(childIndex).id, childItemName = Instance(childIndex).itemName });
+            }
             Tools.IInteriorDesignerTool.moveItemWithHandTool(copyIndex, hand => new DuplicateRevertibleAction(copyIndex, childIndices, price, hand), null);
             return true;
         }
@@ -457,6 +481,17 @@ namespace BigAmbitions.InteriorDesigner
             {
                 item.RemoveOutline();
             }
+        }
+
+        private bool CanAfford(float price)
+        {
+            if (balance < price)
+            {
+                Tools.IInteriorDesignerTool.showErrorNotification(NotEnoughMoneyErrorKey);
+                return false;
+            }
+
+            return true;
         }
 
         private ItemInstance Instance(int index) => items[index].GetItemInstance();

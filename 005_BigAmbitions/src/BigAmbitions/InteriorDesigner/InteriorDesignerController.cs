@@ -97,7 +97,13 @@ namespace BigAmbitions.InteriorDesigner
             Tools.IInteriorDesignerTool.showErrorNotification = message => Debug.LogWarning(message);
             Tools.IInteriorDesignerTool.showErrorNotificationWithItem = (message, index) => Debug.LogWarning($"{message} ({items[index].itemName})");
             Tools.IInteriorDesignerTool.executeActionThroughCode = Execute;
-            Tools.IInteriorDesignerTool.openTool = SelectTool;
+            // Opening the chained tool uses it up, as Execute does.
+            Tools.IInteriorDesignerTool.openTool = (toolName, argument) =>
+            {
+                Tools.IInteriorDesignerTool.toolToOpenAfterUsage = ToolName.None;
+                Tools.IInteriorDesignerTool.toolToOpenAfterUsageArguments = null;
+                SelectTool(toolName, argument);
+            };
             Tools.IInteriorDesignerTool.showMoneyAmountOverlay = ShowMoneyAmountOverlay;
             Tools.IInteriorDesignerTool.hideMoneyAmountOverlay = () => moneyAmountOverlay?.gameObject.SetActive(false);
             Tools.IInteriorDesignerTool.hitUi = () => EventSystem.current != null && EventSystem.current.IsPointerOverGameObject();
@@ -109,6 +115,8 @@ namespace BigAmbitions.InteriorDesigner
 
             InteriorElementTool.onHoverElement = () => { };
             InteriorElementTool.onUnHoverElement = () => { };
+            // Added to, so the walls' own handlers stay.
+            InteriorElementTool.onToolStop += () => { };
             InteriorElementTool.selectButtonByPresetId = SelectPreset;
             InteriorElementTool.isInWarehouse = () => isInWarehouse;
 
