@@ -256,10 +256,10 @@ namespace BigAmbitions.InteriorDesigner
                 }
             }
 
-            int copyIndex = AddItem(copy);
-            int[] childIndices = copy.GetComponentsInChildren<ItemController>().Where(x => x != copy).Select(AddItem).ToArray();
-            // Each copy shows its original's colours, and each stacked copy is recorded on its parent.
             ItemController[] copies = copy.GetComponentsInChildren<ItemController>();
+            int copyIndex = AddItem(copy);
+            int[] childIndices = copies.Where(x => x != copy).Select(AddItem).ToArray();
+            // Each copy shows its original's colours, and each stacked copy is recorded on its parent.
             for (int i = 0; i < copies.Length; i++)
             {
                 copies[i].GetItemInstance().customColors = originals[i].GetItemInstance().customColors.Select(x => x.Copy()).ToList();
