@@ -53,12 +53,17 @@ namespace Game.Tests
             Step(KeyCode.Y);
             Assert.True(Near(new Vector3(1f, 0f, 1f), chair.GetItemInstance().position));
 
+            // A move handed a cancel callback and then placed is not reported cancelled later.
+            int cancelled = 0;
+            IInteriorDesignerTool.moveItemWithHandTool(0, null, () => cancelled++);
+            scene.Click(new Vector3(1f, 0f, 1f));
             scene.Click(Body(chair));
             scene.Hover(new Vector3(0f, 0f, 1f));
             scene.Key(KeyCode.Escape);
             Player.Frame(50);
             Assert.Equal(ToolName.Hand, Controller.CurrentToolName);
             Assert.True(Near(new Vector3(1f, 0f, 1f), chair.transform.position));
+            Assert.Equal(0, cancelled);
 
             scene.Click(Body(chair));
             scene.Key(KeyCode.Delete);
@@ -120,14 +125,15 @@ namespace Game.Tests
             Assert.Equal(count, Controller.items.Count);
             Assert.False(PlacementSystem.IsInPlacementMode);
 
-            // The furniture tool picks an item up on a short right click, not on a drag.
+            // The furniture tool picks an item up on a short click, not on a right drag; a left
+            // click is measured from its own press.
             scene.ClickButton(ToolName.Furniture);
             scene.Hover(Body(table));
             scene.Press(1);
             scene.Hover(Body(table) + Vector3.right * 0.4f);
             scene.Release(1);
             Assert.Equal(ToolName.Furniture, Controller.CurrentToolName);
-            scene.Click(Body(table), 1);
+            scene.Click(Body(table) + Vector3.right * 0.4f);
             Assert.Equal(ToolName.Hand, Controller.CurrentToolName);
             Assert.Same(table, PlacementSystem.CurrentPlaceableItemBeingPlaced);
         }
@@ -253,6 +259,10 @@ namespace Game.Tests
             ItemController box = scene.Item("Box", new Vector3(2.5f, 0f, 0f));
             scene.ClickButton(ToolName.Sell);
             Assert.Contains("Price: 1100", Log(() => scene.Hover(Body(bench))));
+            Assert.True(scene.Overlay.activeSelf);
+            // The box sells for nothing, so the bench's price goes away over it.
+            scene.Hover(Body(box));
+            Assert.False(scene.Overlay.activeSelf);
 
             scene.Click(Body(second));
             Assert.Equal(1300f, Controller.balance);

@@ -65,6 +65,7 @@ namespace Game.Tests
 
             Assert.Equal("MetalWorking", FactoryWorkstationHelper.GetWorkstation("MetalWorking").workstationType);
             Assert.Null(FactoryWorkstationHelper.GetWorkstation(""));
+            Assert.Null(FactoryWorkstationHelper.GetWorkstation("Removed"));
 
             // Most production machines first, whatever the load order.
             Assert.Equal(new[] { "Furniture", "Woodworking", "BasicAssembly" },

@@ -247,6 +247,12 @@ namespace Game.Tests
 
             turned.materialData[1].customForwardDirection = Vector3.forward;
             Near(Vector3.right, turned.GetForwardDirectionOfSubMesh(1));
+
+            // The entry for sub-mesh 1 is found wherever it sits in materialData.
+            InteriorElement back = Wall(new Vector3(5, 0, 0), changeable: 1);
+            back.materialData[0].customForwardDirection = Vector3.left;
+            Near(Vector3.left, back.GetForwardDirectionOfSubMesh(1));
+            Near(Vector3.back, back.GetForwardDirectionOfSubMesh(0));
         }
 
         [Fact]

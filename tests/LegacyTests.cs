@@ -129,6 +129,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SkippedMappedListLeavesNoMapperForLaterValues()
+        {
+            // "Gone" is no member of Save any more; the boxed string after it is read as stored.
+            var save = Load("{ \"Gone\": [1, 2], \"Extra\": { \"$type\": \"System.String\", \"\": \"2\" } }", Paints("Gone"));
+
+            Assert.Equal("2", save.Extra);
+        }
+
+        [Fact]
         public void UnmappedIntMemberStaysInt()
         {
             Assert.Equal(7L, Load("{ \"Extra\": 7 }", Paints("Color")).Extra);
@@ -137,6 +146,10 @@ namespace Game.Tests
         public static readonly TheoryData<string, Type> LegacyTypeNames = new TheoryData<string, Type>
         {
             { OldPaint, typeof(string) },
+            { OldPaint + ", Assembly-CSharp", typeof(string) },
+            { OldPaint + "[], Assembly-CSharp", typeof(string[]) },
+            // Only the name's beginning is the enum's: another type, which does not bind here.
+            { OldPaint + "er, Assembly-CSharp", null },
             { "System.Collections.Generic.List`1[[" + OldPaint + "]]", typeof(List<string>) },
             { "OdinSerializer.Utilities.EnumEqualityComparer`1[[" + OldPaint + "]]", StringComparer.Ordinal.GetType() },
         };

@@ -280,6 +280,10 @@ namespace Game.Tests
             Assert.True(Click());
             Move(new Vector3(4.9f, 1.6f, 4.88f));
             Assert.False(Click());
+            // A box raised off its pivot is tested at its own corners: here just above the grid's foot.
+            box.center = new Vector3(0, 0.2f, 0.1f);
+            Move(new Vector3(0, 0.05f, 4.88f));
+            Assert.True(Click());
             Move(new Vector3(0, 0, 2));
             Assert.True(Near(new Vector3(0, 0, 2), painting.transform.position));
             Assert.True(painting.transform.forward == Vector3.forward);

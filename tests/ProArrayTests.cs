@@ -170,6 +170,10 @@ namespace Game.Tests
             Assert.Equal(5, BSplineHelper.GetCurveCount(handler));
             Assert.All(handler.BSplinePoints.Skip(13), q => Near(p, q));
             Near(p, BSplineHelper.GetPoint(handler, 1f));
+
+            // The last handle sits on the last anchor: no direction, so the new points stay there.
+            BSplineHelper.AddCurve(ref handler);
+            Assert.All(handler.BSplinePoints.Skip(16), q => Near(p, q));
         }
 
         [Fact]
@@ -259,14 +263,14 @@ namespace Game.Tests
             Near(X(1.5f), spline.GetPosition(0.5f));
             Assert.Equal(0f, spline.GetLength());
             spline.CalculateLengthAndCache();
-            // Chords up to the last sample below t = 1 (0.75), as the comment says.
-            Assert.Equal(2.25f, spline.GetLength(), 4);
+            // Chords up to t = 1: the whole straight curve.
+            Assert.Equal(3f, spline.GetLength(), 4);
             // The list forms read p1 and p3 as offsets: from p0, to p2 through p2 + p3.
             List<Vector3> samples = spline.GetPosition(5);
             Assert.Equal(5, samples.Count);
             Near(Vector3.zero, samples[0]);
             Near(X(2f), samples[4]);
-            Assert.Equal(8, spline.GetControlPoints(3).Count);
+            Assert.Equal(7, spline.GetControlPoints(3).Count);
         }
 
         [Fact]
@@ -276,19 +280,26 @@ namespace Game.Tests
             Assert.Equal(new[] { X(0f), X(3f) }, MathUtils.GetPointsOnBezierCurve(Vector3.zero, X(1f), X(2f), X(3f), 1));
             Assert.Equal(20, MathUtils.CalcPositionsFromControlPoints(Line(10).ToList()).Length);
             Assert.Null(MathUtils.CalcPositionsFromAnchors(new List<Vector3> { X(1f) }));
-            Vector3[] fromAnchors = MathUtils.CalcPositionsFromAnchors(new List<Vector3> { X(0f), X(4f), X(8f) }, 4);
+            // One segment per pair of anchors, each ending on its anchor.
+            Vector3[] fromAnchors = MathUtils.CalcPositionsFromAnchors(new List<Vector3> { X(0f), X(4f), X(8f), X(12f) }, 4);
+            Assert.Equal(13, fromAnchors.Length);
             Near(X(0f), fromAnchors[0]);
-            Assert.Equal(5, fromAnchors.Length);
+            Near(X(8f), fromAnchors[8]);
+            Near(X(12f), fromAnchors[12]);
+            Near(X(4f), MathUtils.CalcPositionsFromAnchors(new List<Vector3> { X(0f), X(4f) }, 4).Last());
 
             var curves = new List<Bezier>
             {
                 new Bezier(X(0f), X(1f), X(2f), X(3f), 0f, 0.1f),
                 new Bezier(X(6f), X(7f), X(8f), X(9f), 0f, 0.1f)
             };
+            // Five samples along each curve.
             Vector3[] path = SplineHelper.CalcStepMovePath(curves, 10);
-            Assert.Equal(5, path.Length);
+            Assert.Equal(10, path.Length);
             Near(X(0f), path[0]);
-            Near(X(9f), path[4]);
+            Near(X(3f), path[4]);
+            Near(X(6f), path[5]);
+            Near(X(9f), path[9]);
 
             var node = new SplineHelper.SplineNode(X(1f), Vector3.up) { enableTangentUpdate = false };
             node.nextTangent = Vector3.forward;

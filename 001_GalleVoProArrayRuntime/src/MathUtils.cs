@@ -46,7 +46,7 @@ namespace GalleVo.ProArray.Runtime
             // handles are.
             points.Add(GetPointOnBezierCurve(anchors[0], anchors[0] + anglePt1 * Vector3.forward * distance, anchors[1] + anglePt2 * Vector3.forward * distance, anchors[1], 0f));
 
-            for (int i = 1; i < anchors.Count - 1; i++)
+            for (int i = 1; i < anchors.Count; i++)
             {
                 // j starts at 1 so each segment skips t = 0, which is the previous segment's end.
                 for (int j = 1; j <= totalIterationPerCurve; j++)
@@ -63,11 +63,11 @@ namespace GalleVo.ProArray.Runtime
                 point1 = point2;
                 point2 = lastPoint;
 
-                if (i + 2 < anchors.Count)
-                    lastPoint = anchors[i + 2];
+                if (i + 1 < anchors.Count)
+                    lastPoint = anchors[i + 1];
                 else
                 {
-                    lastPoint = anchors[i + 1];
+                    lastPoint = anchors[i];
                 }
             }
             return points.ToArray();
@@ -89,7 +89,7 @@ namespace GalleVo.ProArray.Runtime
                 // list is longer than amount.
                 if (controlPoints)
                 {
-                    if (i == 0 || i == amount)
+                    if (i == 0 || i == amount - 1)
                         positions.Add(GetPointOnBezierCurve(point0, point1, point2, point3, t));
                     else
                     {

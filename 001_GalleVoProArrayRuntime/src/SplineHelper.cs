@@ -8,7 +8,7 @@ namespace GalleVo.ProArray.Runtime
     public class SplineHelper
     {
         /// <summary>
-        /// Needs at least two curves, since only the first four collected points are used.
+        /// Samples each curve in turn, totalStep / count samples per curve.
         /// </summary>
         public static Vector3[] CalcStepMovePath(List<Bezier> controlPoints, double totalStep, int step = 2)
         {
@@ -19,10 +19,9 @@ namespace GalleVo.ProArray.Runtime
 
             for (int i = 0; i < controlPoints.Count; i++)
             {
-                allPoints.Add((controlPoints[i].p0));
-                allPoints.Add((controlPoints[i].p3));
+                allPoints.AddRange(MathUtils.GetPointsOnBezierCurve(controlPoints[i].p0, controlPoints[i].p1, controlPoints[i].p2, controlPoints[i].p3, amount));
             }
-            return MathUtils.GetPointsOnBezierCurve(allPoints[0], allPoints[1], allPoints[2], allPoints[3], amount).ToArray();
+            return allPoints.ToArray();
         }
 
         [Serializable]

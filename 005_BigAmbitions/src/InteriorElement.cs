@@ -470,10 +470,11 @@ public class InteriorElement : MonoBehaviour
 
     public Vector3 GetForwardDirectionOfSubMesh(int subMeshIndex, bool inLocalSpace = false)
     {
-        // This indexes materialData by submesh index, which assumes entry i describes submesh i.
-        if (subMeshIndex < materialData.Length)
+        // The entry that describes this submesh, wherever it sits in materialData.
+        MaterialIndexData data = materialData.FirstOrDefault(x => x.materialIndex == subMeshIndex);
+        if (data != null)
         {
-            Vector3 preferredDirection = materialData[subMeshIndex].customForwardDirection;
+            Vector3 preferredDirection = data.customForwardDirection;
             if (preferredDirection != Vector3.zero)
             {
                 return inLocalSpace ? preferredDirection : transform.rotation * preferredDirection;

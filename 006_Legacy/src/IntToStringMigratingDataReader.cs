@@ -33,6 +33,12 @@ public sealed class IntToStringMigratingDataReader
     private readonly Stack<string> _arrayNameStack = new Stack<string>();
 
     /// <summary>
+    /// How many nodes and arrays <see cref="SkipEntry"/> is inside. Arrays nested in a skipped entry were
+    /// never peeked through <see cref="PeekEntry"/>, so they pushed no name or mapper.
+    /// </summary>
+    private int _skipDepth;
+
+    /// <summary>
     /// Container type names (e.g. "CtyStaffContainer") for composed mapper keys.
     /// Populated by <see cref="EnterNode"/>.
     /// </summary>
@@ -753,6 +759,7 @@ public sealed class IntToStringMigratingDataReader
         {
             if (!_inner.EnterNode(out _))
                 return;
+            _skipDepth++;
 
             // Skip every entry inside this node until we hit its EndOfNode.
             // Nested nodes are handled by the recursive call.
@@ -762,6 +769,7 @@ public sealed class IntToStringMigratingDataReader
                 if (inner == EntryType.EndOfNode) break;
                 SkipEntry();
             }
+            _skipDepth--;
             // The ExitNode and ExitArray results are ignored. Skipping is best-effort and has no
             // failure to report.
             _inner.ExitNode();
@@ -770,6 +778,7 @@ public sealed class IntToStringMigratingDataReader
         {
             if (!_inner.EnterArray(out var length))
                 return;
+            _skipDepth++;
 
             // A negative length means the array runs until EndOfArray.
             if (length >= 0)
@@ -786,7 +795,10 @@ public sealed class IntToStringMigratingDataReader
                     SkipEntry();
                 }
             }
-            _inner.ExitArray();
+            _skipDepth--;
+            // The array the caller peeked pushed its name and mapper, so its ExitArray pops them.
+            if (_skipDepth == 0) ExitArray();
+            else _inner.ExitArray();
         }
         else
         {

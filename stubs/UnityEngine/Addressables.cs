@@ -78,6 +78,11 @@ namespace UnityEngine.AddressableAssets
             return new AsyncOperationHandle<IList<T>>(assets, assets.Count > 0);
         }
 
+        /// The engine unloads an asset when its last handle is released; here assets stay loaded for the run.
+        public static void Release<T>(AsyncOperationHandle<T> handle)
+        {
+        }
+
         private static IEnumerable<string> Files(string key)
         {
             if (!Directory.Exists(Root))

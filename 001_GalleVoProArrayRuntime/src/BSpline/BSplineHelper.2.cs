@@ -309,9 +309,10 @@ namespace GalleVo.ProArray.Runtime.BSpline
             if (pointsFound)
             {
                 // Unit direction from the last handle to the last anchor, so the new segment
-                // carries straight on.
+                // carries straight on. Where the two coincide there is no direction, and the new
+                // points coincide with the last anchor.
                 direction = handler.BSplinePoints[handler.BSplinePoints.Length - 1] - handler.BSplinePoints[handler.BSplinePoints.Length - 2];
-                direction /= direction.magnitude;
+                direction = direction.normalized;
             }
 
             Vector3 point = handler.BSplinePoints[handler.BSplinePoints.Length - 1];

@@ -28,8 +28,8 @@ namespace GalleVo.ProArray.Runtime.BSpline
         }
 
         /// <summary>
-        /// Sums chord lengths between samples; minStepSize * accuracy must be positive or the loop
-        /// never ends. Step 0.01 gives about 99 chords.
+        /// Sums chord lengths between samples, the last one ending at t = 1; minStepSize * accuracy
+        /// must be positive or the loop never ends. Step 0.01 gives about 100 chords.
         /// </summary>
         public float CalculateLength(float accuracy = 1.0f)
         {
@@ -41,6 +41,7 @@ namespace GalleVo.ProArray.Runtime.BSpline
                 length += Vector3.Distance(prev, b);
                 prev = b;
             }
+            length += Vector3.Distance(prev, GetPosition(1.0f));
             return length;
         }
 

@@ -62,7 +62,7 @@ namespace BigAmbitions.Factories.Workstations
             AllWorkstations.Where(workstation => workstation.requiredAssemblyMachine == assemblyMachine).ToList();
         
         public static FactoryWorkstation GetWorkstation(string workstationType) =>
-            string.IsNullOrEmpty(workstationType) ? null : AllWorkstationsByType[workstationType];
+            string.IsNullOrEmpty(workstationType) ? null : AllWorkstationsByType.GetValueOrDefault(workstationType);
 
         public static List<FactoryWorkstation> GetPossibleWorkstations(string itemName)
         {

@@ -49,6 +49,8 @@ namespace BigAmbitions.Characters {
             MaleNames = maleNames.ToArray();
             FemaleNames = femaleNames.ToArray();
             LastNames = lastNames.ToArray();
+            // The names are copied, so the asset is no longer needed.
+            Addressables.Release(namesHandle);
             Initialized = true;
         }
 

@@ -90,17 +90,16 @@ namespace BigAmbitions.PlacementSystem
 				{
 					case BoxCollider boxCollider:
 						var boxColliderCenter = boxCollider.center;
-						// Half-size plus centre gives one corner offset, e.g. size (2,1) and
-						// centre (0.5,0) gives (1.5,0.5). Mirroring it assumes the centre offset
-						// is symmetric in x and y.
-						var boxColliderSize = boxCollider.size / 2 + boxColliderCenter;
-						var leftTopCorner = transform.TransformPoint(new Vector3(-boxColliderSize.x, boxColliderSize.y));
+						// The corners lie half the size either side of the centre, e.g. size (2,1)
+						// and centre (0.5,0) give x from -0.5 to 1.5 and y from -0.5 to 0.5.
+						var boxColliderSize = boxCollider.size / 2;
+						var leftTopCorner = transform.TransformPoint(new Vector3(boxColliderCenter.x - boxColliderSize.x, boxColliderCenter.y + boxColliderSize.y));
 						if (!IsThereAWall(ray, leftTopCorner + transformRight * (raycastLength - ItemOverlappingMargin), placingObjectColliders, hits)) return false;
-						var rightTopCorner = transform.TransformPoint(new Vector3(boxColliderSize.x, boxColliderSize.y));
+						var rightTopCorner = transform.TransformPoint(new Vector3(boxColliderCenter.x + boxColliderSize.x, boxColliderCenter.y + boxColliderSize.y));
 						if (!IsThereAWall(ray, rightTopCorner + transformRight * (raycastLength - ItemOverlappingMargin), placingObjectColliders, hits)) return false;
-						var leftBottomCorner = transform.TransformPoint(new Vector3(-boxColliderSize.x, -boxColliderSize.y));
+						var leftBottomCorner = transform.TransformPoint(new Vector3(boxColliderCenter.x - boxColliderSize.x, boxColliderCenter.y - boxColliderSize.y));
 						if (!IsThereAWall(ray, leftBottomCorner + transformRight * (raycastLength - ItemOverlappingMargin), placingObjectColliders, hits)) return false;
-						var rightBottomCorner = transform.TransformPoint(new Vector3(boxColliderSize.x, -boxColliderSize.y));
+						var rightBottomCorner = transform.TransformPoint(new Vector3(boxColliderCenter.x + boxColliderSize.x, boxColliderCenter.y - boxColliderSize.y));
 						if (!IsThereAWall(ray, rightBottomCorner + transformRight * (raycastLength - ItemOverlappingMargin), placingObjectColliders, hits)) return false;
 						break;
 				}
@@ -192,9 +191,9 @@ namespace BigAmbitions.PlacementSystem
 			ray.origin = rayOrigin;
 			var size = Physics.RaycastNonAlloc(ray, raycastHits, 1f, LayerHelper.wallPlacementLayerMask);
 			if (size == 0) return false;
-			// Only the first hit that is not ignored decides the result. It must carry the
-			// WallGrid tag.
-			foreach (var hit in raycastHits.Take(size).Where(x => !collidersToIgnore.Contains(x.collider)))
+			// Only the nearest hit that is not ignored decides the result. It must carry the
+			// WallGrid tag. The hits come in no set order.
+			foreach (var hit in raycastHits.Take(size).Where(x => !collidersToIgnore.Contains(x.collider)).OrderBy(x => x.distance))
 			{
 				return hit.transform.CompareTag("WallGrid");
 			}

@@ -14,8 +14,12 @@ namespace BigAmbitions.InteriorDesigner.Tools {
         private Vector2 _mousePositionWhenStartedClick;
 
         public ToolInputAction OnRightClickStart() {
-            // Right-press caches the mouse position; either button's release then counts as a
+            // Either press caches the mouse position; either button's release then counts as a
             // perform.
+            return ToolInputAction.Cache;
+        }
+
+        public ToolInputAction OnLeftClickStart() {
             return ToolInputAction.Cache;
         }
 

@@ -295,6 +295,8 @@ namespace BigAmbitions.InteriorDesigner.Tools {
                         return null;
                     }
 
+                    // The move is done, so there is nothing left to cancel.
+                    _onCancelPlacement = null;
                     return revAction;
                 }
 
@@ -303,6 +305,7 @@ namespace BigAmbitions.InteriorDesigner.Tools {
                 revAction = alternativeRevertibleAction((HandRevertibleAction)revAction);
                 // Cleared so the next normal move records a plain hand action.
                 alternativeRevertibleAction = null;
+                _onCancelPlacement = null;
 
                 return revAction;
             }

@@ -38,6 +38,8 @@ namespace BigAmbitions.InteriorDesigner.Tools
             getItemTransformAtIndex = null;
             moveItemWithHandTool = null;
             setPositionRotationAndAttachment = null;
+            setPositionRotationAndAttachmentWithoutAnimation = null;
+            isItemIndexValid = null;
             updateCustomerCapacityPanel = null;
             hideCreatedItem = null;
         }

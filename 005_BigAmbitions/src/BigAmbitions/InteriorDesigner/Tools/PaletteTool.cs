@@ -37,10 +37,10 @@ namespace BigAmbitions.InteriorDesigner.Tools
 
                 if (hasColorOptions?.Invoke(itemCustomizerIndex) != true)
                 {
-                    // This call has no null check, so showErrorNotification must be set. The open
-                    // flag is not cleared here.
+                    // This call has no null check, so showErrorNotification must be set.
                     IInteriorDesignerTool.showErrorNotification.Invoke("itemcustomizer_no_colors_options");
                     closeColorOverlay?.Invoke();
+                    _isColorOverlayOpen = false;
                     return null;
                 }
 

@@ -127,6 +127,10 @@ namespace BigAmbitions.InteriorDesigner.Tools
                 return;
             }
 
+            // Another item: the overlay shows again only if this one has something to sell.
+            IInteriorDesignerTool.hideMoneyAmountOverlay();
+            _moneyOverlayVisible = false;
+
             _selectedIndex = itemControllerIndex;
             var itemsToSellIndices = getItemsToSellIndices(_selectedIndex);
 

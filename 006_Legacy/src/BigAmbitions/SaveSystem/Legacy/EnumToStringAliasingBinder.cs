@@ -46,11 +46,11 @@ namespace BigAmbitions.SaveSystem.Legacy
                 }
             }
             
-            // Checked before rewriting so a bare enum name, or one with an array or generic
-            // suffix, binds straight to string without consulting the inner binder.
-            if (IsAliasedEnumTypeName(typeName))
+            // Checked before rewriting so a bare enum name, or one with an assembly, binds straight
+            // to string without consulting the inner binder, and an array of it to a string array.
+            if (IsAliasedEnumTypeName(typeName.Replace("[]", string.Empty)))
             {
-                return typeof(string);
+                return typeName.Contains("[]", StringComparison.Ordinal) ? typeof(string[]) : typeof(string);
             }
 
             var stringAssemblyQualifiedName = typeof(string).AssemblyQualifiedName;
@@ -134,8 +134,8 @@ namespace BigAmbitions.SaveSystem.Legacy
         }
 
         /// <summary>
-        /// Also true for names that only start with an enum name, such as "EnumName[]", so any type
-        /// whose name begins with a listed enum name is treated as string.
+        /// True for a listed enum name, alone or followed by its assembly ("EnumName, Assembly"); a
+        /// type whose name only begins with a listed enum name is another type.
         /// </summary>
         private bool IsAliasedEnumTypeName(string typeName)
         {
@@ -157,15 +157,15 @@ namespace BigAmbitions.SaveSystem.Legacy
                 if (commaIndex > 0)
                 {
                     var noVersionTypeName = enumTypeName.Substring(0, commaIndex);
-                    if (typeName.StartsWith(noVersionTypeName, StringComparison.Ordinal))
+                    if (string.Equals(typeName, noVersionTypeName, StringComparison.Ordinal) || typeName.StartsWith(noVersionTypeName + ",", StringComparison.Ordinal))
                     {
                         return true;
                     }
                     continue;
                 }
 
-                // Handles array/generic forms like "EnumName[]" or "EnumName`1[[...]]".
-                if (typeName.StartsWith(enumTypeName, StringComparison.Ordinal))
+                // Handles the assembly-qualified form "EnumName, Assembly".
+                if (typeName.StartsWith(enumTypeName + ",", StringComparison.Ordinal))
                 {
                     return true;
                 }
