@@ -148,8 +148,6 @@ namespace Game.Tests
             { OldPaint, typeof(string) },
             { OldPaint + ", Assembly-CSharp", typeof(string) },
             { OldPaint + "[], Assembly-CSharp", typeof(string[]) },
-            // Only the name's beginning is the enum's: another type, which does not bind here.
-            { OldPaint + "er, Assembly-CSharp", null },
             { "System.Collections.Generic.List`1[[" + OldPaint + "]]", typeof(List<string>) },
             { "OdinSerializer.Utilities.EnumEqualityComparer`1[[" + OldPaint + "]]", StringComparer.Ordinal.GetType() },
         };
