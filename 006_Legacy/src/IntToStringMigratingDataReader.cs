@@ -33,12 +33,6 @@ public sealed class IntToStringMigratingDataReader
     private readonly Stack<string> _arrayNameStack = new Stack<string>();
 
     /// <summary>
-    /// How many nodes and arrays <see cref="SkipEntry"/> is inside. Arrays nested in a skipped entry were
-    /// never peeked through <see cref="PeekEntry"/>, so they pushed no name or mapper.
-    /// </summary>
-    private int _skipDepth;
-
-    /// <summary>
     /// Container type names (e.g. "CtyStaffContainer") for composed mapper keys.
     /// Populated by <see cref="EnterNode"/>.
     /// </summary>
@@ -747,7 +741,13 @@ public sealed class IntToStringMigratingDataReader
         return _inner.ReadUInt64(out value);
     }
 
-    public void SkipEntry()
+    public void SkipEntry() => SkipEntry(false);
+
+    /// <param name="nested">
+    /// True for an entry inside a skipped one. Such an entry was never peeked through <see cref="PeekEntry"/>,
+    /// so an array there pushed no name or mapper.
+    /// </param>
+    private void SkipEntry(bool nested)
     {
         // Peek what's at the head. If it's a node start (composite value),
         // we must consume the node. If it's an array start, we
@@ -759,7 +759,6 @@ public sealed class IntToStringMigratingDataReader
         {
             if (!_inner.EnterNode(out _))
                 return;
-            _skipDepth++;
 
             // Skip every entry inside this node until we hit its EndOfNode.
             // Nested nodes are handled by the recursive call.
@@ -767,9 +766,8 @@ public sealed class IntToStringMigratingDataReader
             {
                 var inner = _inner.PeekEntry(out _);
                 if (inner == EntryType.EndOfNode) break;
-                SkipEntry();
+                SkipEntry(true);
             }
-            _skipDepth--;
             // The ExitNode and ExitArray results are ignored. Skipping is best-effort and has no
             // failure to report.
             _inner.ExitNode();
@@ -778,13 +776,12 @@ public sealed class IntToStringMigratingDataReader
         {
             if (!_inner.EnterArray(out var length))
                 return;
-            _skipDepth++;
 
             // A negative length means the array runs until EndOfArray.
             if (length >= 0)
             {
                 for (long i = 0; i < length; i++)
-                    SkipEntry();
+                    SkipEntry(true);
             }
             else
             {
@@ -792,13 +789,12 @@ public sealed class IntToStringMigratingDataReader
                 {
                     var inner = _inner.PeekEntry(out _);
                     if (inner == EntryType.EndOfArray) break;
-                    SkipEntry();
+                    SkipEntry(true);
                 }
             }
-            _skipDepth--;
             // The array the caller peeked pushed its name and mapper, so its ExitArray pops them.
-            if (_skipDepth == 0) ExitArray();
-            else _inner.ExitArray();
+            if (nested) _inner.ExitArray();
+            else ExitArray();
         }
         else
         {
