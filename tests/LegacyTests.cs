@@ -73,7 +73,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void L1_LegacySaveReadsEnumIntsAsNames()
+        public void LegacySaveReadsEnumIntsAsNames()
         {
             var save = Load("{ " + Root + ", \"Color\": 2, \"Level\": 7, \"Colors\": [1, 3], " + Stock + " }",
                 out var log, Paints("Color", "Colors", "Stock.key"));

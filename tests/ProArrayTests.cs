@@ -91,10 +91,10 @@ namespace Game.Tests
             return cutter;
         }
 
-        // P1 ---------------------------------------------------------------------------------
+        // Spline editing ---------------------------------------------------------------------
 
         [Fact]
-        public void P1_MovingAnAnchorDragsItsHandles()
+        public void MovingAnAnchorDragsItsHandles()
         {
             ProArrayHandler handler = Handler(Line(7));
             BSplineHelper.SetControlPoint(ref handler, 3, new Vector3(3f, 1f, 0f));
@@ -108,7 +108,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P1_AlignedAndMirroredFixTheOppositeHandle()
+        public void AlignedAndMirroredFixTheOppositeHandle()
         {
             // The EnforceMode comment's example: anchor 3 at the origin, handle 2 at (-1,0,0).
             ProArrayHandler handler = Handler(X(-3f), X(-2f), X(-1f), Vector3.zero, new Vector3(0f, 2f, 0f), X(2f), X(3f));
@@ -127,7 +127,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P1_ClosedShapeKeepsFirstAndLastAnchorOneJoint()
+        public void ClosedShapeKeepsFirstAndLastAnchorOneJoint()
         {
             ProArrayHandler handler = Handler(Vector3.zero, X(1f), new Vector3(1f, 0f, 1f), new Vector3(0f, 0f, 2f), new Vector3(-1f, 0f, 1f), X(-2f), X(5f));
             handler.ClosedShape = true;
@@ -151,7 +151,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P1_AddCurveFormsAddOneCurveOfThreePointsAndOneMode()
+        public void AddCurveFormsAddOneCurveOfThreePointsAndOneMode()
         {
             ProArrayHandler handler = Handler();
             Assert.Equal(4, handler.BSplinePoints.Length);
@@ -177,7 +177,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P1_AddCurveFitsTheNewJointAndClosesTheShape()
+        public void AddCurveFitsTheNewJointAndClosesTheShape()
         {
             ProArrayHandler handler = Handler(Line(4));
             handler.BSplineModes[1] = BControlPointMode.Mirrored;
@@ -196,7 +196,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P1_RemoveCurveAtFirstLastAndMiddleAnchor()
+        public void RemoveCurveAtFirstLastAndMiddleAnchor()
         {
             var modes = new[] { BControlPointMode.Free, BControlPointMode.Aligned, BControlPointMode.Mirrored, BControlPointMode.Free };
             ProArrayHandler Three()
@@ -225,10 +225,10 @@ namespace Game.Tests
             Assert.Equal(new[] { BControlPointMode.Free, BControlPointMode.Aligned, BControlPointMode.Free }, handler.BSplineModes);
         }
 
-        // P2 ---------------------------------------------------------------------------------
+        // Curve sampling ---------------------------------------------------------------------
 
         [Fact]
-        public void P2_GetPointVelocityAndDirectionGoThroughTheTarget()
+        public void GetPointVelocityAndDirectionGoThroughTheTarget()
         {
             ProArrayHandler handler = Handler(Line(7));
             var target = new GameObject("Target").transform;
@@ -249,7 +249,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P2_BezierStaticAndInstanceMembers()
+        public void BezierStaticAndInstanceMembers()
         {
             Vector3 a = Vector3.zero, b = new Vector3(0f, 8f, 0f), c = new Vector3(8f, 8f, 0f), d = X(8f);
             Near(new Vector3(4f, 6f, 0f), Bezier.GetPoint(a, b, c, d, 0.5f));
@@ -274,7 +274,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P2_MathUtilsSplineHelperAndSplineNode()
+        public void MathUtilsSplineHelperAndSplineNode()
         {
             Near(X(1.5f), MathUtils.GetPointOnBezierCurve(Vector3.zero, X(1f), X(2f), X(3f), 0.5f));
             Assert.Equal(new[] { X(0f), X(3f) }, MathUtils.GetPointsOnBezierCurve(Vector3.zero, X(1f), X(2f), X(3f), 1));
@@ -310,10 +310,10 @@ namespace Game.Tests
             Assert.Equal(Vector3.forward, node.nextTangent);
         }
 
-        // P3 ---------------------------------------------------------------------------------
+        // Copies along the curve -------------------------------------------------------------
 
         [Fact]
-        public void P3_CopiesGoAlongTheCurveInARowOrOnACircle()
+        public void CopiesGoAlongTheCurveInARowOrOnACircle()
         {
             var a = new GameObject("A");
             var b = new GameObject("B");
@@ -359,7 +359,7 @@ namespace Game.Tests
             }
         }
 
-        // P4 ---------------------------------------------------------------------------------
+        // Bool mask --------------------------------------------------------------------------
 
         static (ProArrayHandler, ProArrayBoolMask, GameObject) Masked(ProArrayBoolMask.BoolOperation operation, params GameObject[] objects)
         {
@@ -377,7 +377,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P4_DifferenceHidesCopiesInsideAndRefreshesWhenTheTargetMoves()
+        public void DifferenceHidesCopiesInsideAndRefreshesWhenTheTargetMoves()
         {
             Player.InEditor = true;
             (ProArrayHandler handler, ProArrayBoolMask mask, GameObject cutter) = Masked(ProArrayBoolMask.BoolOperation.Difference);
@@ -406,7 +406,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P4_IntersectHidesCopiesOutsideAndDestroysWithoutDeactivate()
+        public void IntersectHidesCopiesOutsideAndDestroysWithoutDeactivate()
         {
             Player.InEditor = true;
             (ProArrayHandler handler, ProArrayBoolMask mask, GameObject _) = Masked(ProArrayBoolMask.BoolOperation.Intersect);
@@ -421,7 +421,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P4_IgnoredCopiesAndRunsOutsideTheEditorAreLeftAlone()
+        public void IgnoredCopiesAndRunsOutsideTheEditorAreLeftAlone()
         {
             var plain = new GameObject("A");
             var ignored = new GameObject("I");
@@ -439,10 +439,10 @@ namespace Game.Tests
             Assert.Equal(Enumerable.Range(0, 7), Active(handler));
         }
 
-        // P5 ---------------------------------------------------------------------------------
+        // Animated spline point --------------------------------------------------------------
 
         [Fact]
-        public void P5_AnimatedPointMovesTheSplineAfterStart()
+        public void AnimatedPointMovesTheSplineAfterStart()
         {
             ProArrayHandler handler = Row(4, new GameObject("A"));
             var control = handler.gameObject.AddComponent<ProArrayPtControl>();
@@ -472,10 +472,10 @@ namespace Game.Tests
             Near(X(1f), control.PtPos);
         }
 
-        // P6 ---------------------------------------------------------------------------------
+        // Node snapshot ----------------------------------------------------------------------
 
         [Fact]
-        public void P6_NodesTakeWorldPositionAndLocalRotation()
+        public void NodesTakeWorldPositionAndLocalRotation()
         {
             ProArrayHandler handler = Row(3, new GameObject("A"));
             handler.FillType = FillType.Box;
