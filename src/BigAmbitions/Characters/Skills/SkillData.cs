@@ -10,7 +10,7 @@ namespace BigAmbitions.Characters.Skills {
         public string skillName;
         public float baseHourlyWage;
         [Header("Secondary skill")] 
-        [AutocompleteDropdown("Skills")]
+        [AutocompleteDropdown(SkillHelper.AddressableLabel)]
         public string secondarySkill;
         /// <summary>
         /// Range on a 1 to 100 scale, 5 to 20 by default.

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using BigAmbitions.Factories.Recipes;
+using BigAmbitions.Items;
 using HGAttributes;
 using UnityEngine;
 using UnityEngine.Serialization;
@@ -24,10 +25,10 @@ namespace BigAmbitions.Factories.Workstations
         /// <summary>
         /// Compared by exact string equality against machine item names in the helper lookups.
         /// </summary>
-        [AutocompleteDropdown("Items")]
+        [AutocompleteDropdown(ItemsGetter.AddressableLabel)]
         public string requiredAssemblyMachine;
         
-        [AutocompleteDropdown("Items")]
+        [AutocompleteDropdown(ItemsGetter.AddressableLabel)]
         public List<string> requiredProductionMachines;
         
         /// <summary>

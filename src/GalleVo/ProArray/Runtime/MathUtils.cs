@@ -12,11 +12,11 @@ namespace GalleVo.ProArray.Runtime
         /// </summary>
         public static Vector3[] CalcPositionsFromControlPoints(List<Vector3> controlPoints, int totalIterationPerCurve = 10)
         {
-            var positionCount = controlPoints.Count / 4;
+            var curveCount = controlPoints.Count / 4;
 
             List<Vector3> result = new List<Vector3>();
 
-            for (int i = 0; i < positionCount; i++)
+            for (int i = 0; i < curveCount; i++)
             {
                 result.AddRange(GetPointsOnBezierCurve(controlPoints[i * 4], controlPoints[i * 4 + 1], controlPoints[i * 4 + 2], controlPoints[i * 4 + 3], totalIterationPerCurve));
             }

@@ -29,57 +29,57 @@ namespace GalleVo.ProArray.Runtime.BSpline
         {
             if (loop)
             {
-                var subs = handler.BSplineModes;
-                subs[subs.Length - 1] = subs[0];
+                var modes = handler.BSplineModes;
+                modes[modes.Length - 1] = modes[0];
                 SetControlPoint(ref handler, 0, handler.BSplinePoints[0]);
             }
         }
 
         public static void SetControlPoint(ref ProArrayHandler handler, int index, Vector3 point)
         {
-            var subs = handler.BSplinePoints;
+            var points = handler.BSplinePoints;
 
             // Moving an anchor drags its neighbouring handles by the same offset so the tangents
             // keep their shape. The offset must be taken before the point is overwritten.
             if (index % 3 == 0)
             {
-                Vector3 delta = point - subs[index];
+                Vector3 delta = point - points[index];
                 if (handler.ClosedShape)
                 {
                     // In a closed shape the first and last anchors are one joint, so handles 1 and
                     // Length-2 both surround it.
                     if (index == 0)
                     {
-                        subs[1] += delta;
-                        subs[subs.Length - 2] += delta;
-                        subs[subs.Length - 1] = point;
+                        points[1] += delta;
+                        points[points.Length - 2] += delta;
+                        points[points.Length - 1] = point;
                     }
-                    else if (index == subs.Length - 1)
+                    else if (index == points.Length - 1)
                     {
-                        subs[0] = point;
-                        subs[1] += delta;
-                        subs[index - 1] += delta;
+                        points[0] = point;
+                        points[1] += delta;
+                        points[index - 1] += delta;
                     }
                     else
                     {
-                        subs[index - 1] += delta;
-                        subs[index + 1] += delta;
+                        points[index - 1] += delta;
+                        points[index + 1] += delta;
                     }
                 }
                 else
                 {
                     if (index > 0)
                     {
-                        subs[index - 1] += delta;
+                        points[index - 1] += delta;
                     }
-                    if (index + 1 < subs.Length)
+                    if (index + 1 < points.Length)
                     {
-                        subs[index + 1] += delta;
+                        points[index + 1] += delta;
                     }
                 }
 
             }
-            subs[index] = point;
+            points[index] = point;
             // Runs after the write so the opposite handle is fitted to the new position.
             EnforceMode(ref handler, index);
         }
@@ -115,7 +115,7 @@ namespace GalleVo.ProArray.Runtime.BSpline
         private static void EnforceMode(ref ProArrayHandler handler, int index)
         {
             var modes = handler.BSplineModes;
-            var subs = handler.BSplinePoints;
+            var points = handler.BSplinePoints;
             bool closed = handler.ClosedShape;
 
             int modeIndex = (index + 1) / 3;
@@ -138,11 +138,11 @@ namespace GalleVo.ProArray.Runtime.BSpline
                 fixedIndex = middleIndex - 1;
                 if (fixedIndex < 0)
                 {
-                    fixedIndex = subs.Length - 2;
+                    fixedIndex = points.Length - 2;
                 }
 
                 enforcedIndex = middleIndex + 1;
-                if (enforcedIndex >= subs.Length)
+                if (enforcedIndex >= points.Length)
                 {
                     enforcedIndex = 1;
                 }
@@ -150,7 +150,7 @@ namespace GalleVo.ProArray.Runtime.BSpline
             else
             {
                 fixedIndex = middleIndex + 1;
-                if (fixedIndex >= subs.Length)
+                if (fixedIndex >= points.Length)
                 {
                     fixedIndex = 1;
                 }
@@ -158,21 +158,21 @@ namespace GalleVo.ProArray.Runtime.BSpline
                 enforcedIndex = middleIndex - 1;
                 if (enforcedIndex < 0)
                 {
-                    enforcedIndex = subs.Length - 2;
+                    enforcedIndex = points.Length - 2;
                 }
             }
 
-            Vector3 middle = subs[middleIndex];
-            Vector3 enforcedTangent = middle - subs[fixedIndex];
+            Vector3 middle = points[middleIndex];
+            Vector3 enforcedTangent = middle - points[fixedIndex];
 
             // Example: middle (0,0,0), fixed (-1,0,0), enforced (0,2,0). Mirrored gives (1,0,0);
             // Aligned keeps length 2 and gives (2,0,0). If the fixed handle sits on the anchor,
             // the normalized tangent is zero and the handle collapses onto the anchor.
             if (mode == BControlPointMode.Aligned)
             {
-                enforcedTangent = enforcedTangent.normalized * Vector3.Distance(middle, subs[enforcedIndex]);
+                enforcedTangent = enforcedTangent.normalized * Vector3.Distance(middle, points[enforcedIndex]);
             }
-            subs[enforcedIndex] = middle + enforcedTangent;
+            points[enforcedIndex] = middle + enforcedTangent;
         }
 
         public static int GetCurveCount(ProArrayHandler handler)
@@ -183,14 +183,14 @@ namespace GalleVo.ProArray.Runtime.BSpline
 
         public static Vector3 GetPoint(ProArrayHandler handler, float t)
         {
-            var subsets = handler.BSplinePoints;
+            var points = handler.BSplinePoints;
             int i;
             // t = 1 is handled apart so the segment index never runs past the last four points. At
             // least four points are required.
             if (t >= 1f)
             {
                 t = 1f;
-                i = subsets.Length - 4;
+                i = points.Length - 4;
             }
             else
             {
@@ -201,17 +201,17 @@ namespace GalleVo.ProArray.Runtime.BSpline
                 t -= i;
                 i *= 3;
             }
-            return handler.GetTargetTransform().TransformPoint(Bezier.GetPoint(subsets[i], subsets[i + 1], subsets[i + 2], subsets[i + 3], t));
+            return handler.GetTargetTransform().TransformPoint(Bezier.GetPoint(points[i], points[i + 1], points[i + 2], points[i + 3], t));
         }
 
         public static Vector3 GetVelocity(ProArrayHandler handler, float t)
         {
-            var subsets = handler.BSplinePoints;
+            var points = handler.BSplinePoints;
             int i;
             if (t >= 1f)
             {
                 t = 1f;
-                i = subsets.Length - 4;
+                i = points.Length - 4;
             }
             else
             {
@@ -222,7 +222,7 @@ namespace GalleVo.ProArray.Runtime.BSpline
             }
             // Subtracting the transform's position turns the transformed point back into a
             // direction. It is rotated and scaled but not moved.
-            return handler.GetTargetTransform().TransformPoint(Bezier.GetFirstDerivative(subsets[i], subsets[i + 1], subsets[i + 2], subsets[i + 3], t)) - handler.GetTargetTransform().position;
+            return handler.GetTargetTransform().TransformPoint(Bezier.GetFirstDerivative(points[i], points[i + 1], points[i + 2], points[i + 3], t)) - handler.GetTargetTransform().position;
         }
 
         public static Vector3 GetDirection(ProArrayHandler handler, float t)
@@ -233,11 +233,10 @@ namespace GalleVo.ProArray.Runtime.BSpline
         public static void AddCurve(ref ProArrayHandler handler, Vector3 position)
         {
             // All new points coincide, so the new segment has no length until it is edited.
-            Vector3 point = position;
             Array.Resize(ref handler.BSplinePoints, handler.BSplinePoints.Length + 3);
-            handler.BSplinePoints[handler.BSplinePoints.Length - 1] = point;
-            handler.BSplinePoints[handler.BSplinePoints.Length - 2] = point;
-            handler.BSplinePoints[handler.BSplinePoints.Length - 3] = point;
+            handler.BSplinePoints[handler.BSplinePoints.Length - 1] = position;
+            handler.BSplinePoints[handler.BSplinePoints.Length - 2] = position;
+            handler.BSplinePoints[handler.BSplinePoints.Length - 3] = position;
 
             Array.Resize(ref handler.BSplineModes, handler.BSplineModes.Length + 1);
             if (handler.BSplineModes.Length > 1)
@@ -258,11 +257,10 @@ namespace GalleVo.ProArray.Runtime.BSpline
 
         public static void AddCurveFirst(ref ProArrayHandler handler, Vector3 position)
         {
-            Vector3 point = position;
             Array.Resize(ref handler.BSplinePoints, handler.BSplinePoints.Length + 3);
-            handler.BSplinePoints[handler.BSplinePoints.Length - 1] = point;
-            handler.BSplinePoints[handler.BSplinePoints.Length - 2] = point;
-            handler.BSplinePoints[handler.BSplinePoints.Length - 3] = point;
+            handler.BSplinePoints[handler.BSplinePoints.Length - 1] = position;
+            handler.BSplinePoints[handler.BSplinePoints.Length - 2] = position;
+            handler.BSplinePoints[handler.BSplinePoints.Length - 3] = position;
 
             Array.Resize(ref handler.BSplineModes, handler.BSplineModes.Length + 1);
             if (handler.BSplineModes.Length > 1)
@@ -281,11 +279,10 @@ namespace GalleVo.ProArray.Runtime.BSpline
 
         public static void AddCurveLast(ref ProArrayHandler handler, Vector3 position)
         {
-            Vector3 point = position;
             Array.Resize(ref handler.BSplinePoints, handler.BSplinePoints.Length + 3);
-            handler.BSplinePoints[handler.BSplinePoints.Length - 1] = point;
-            handler.BSplinePoints[handler.BSplinePoints.Length - 2] = point;
-            handler.BSplinePoints[handler.BSplinePoints.Length - 3] = point;
+            handler.BSplinePoints[handler.BSplinePoints.Length - 1] = position;
+            handler.BSplinePoints[handler.BSplinePoints.Length - 2] = position;
+            handler.BSplinePoints[handler.BSplinePoints.Length - 3] = position;
 
             Array.Resize(ref handler.BSplineModes, handler.BSplineModes.Length + 1);
             if (handler.BSplineModes.Length > 1)
@@ -370,35 +367,35 @@ namespace GalleVo.ProArray.Runtime.BSpline
             index = modeIndex * 3;
             if (index % 3 == 0)
             {
-                var subs = handler.BSplinePoints.ToList();
+                var points = handler.BSplinePoints.ToList();
                 var modes = handler.BSplineModes.ToList();
                 if (index == 0)
                 {
                     // Drops the first anchor and both following points so point 3 becomes the new
                     // start anchor.
-                    subs.RemoveAt(0);
-                    subs.RemoveAt(0);
-                    subs.RemoveAt(0);
+                    points.RemoveAt(0);
+                    points.RemoveAt(0);
+                    points.RemoveAt(0);
                     modes.RemoveAt(0);
                 }
                 else if (index == handler.BSplinePoints.Length - 1)
                 {
                     // Drops the last three points so the anchor at Length-4 becomes the end.
-                    subs.RemoveAt(subs.Count - 1);
-                    subs.RemoveAt(subs.Count - 1);
-                    subs.RemoveAt(subs.Count - 1);
+                    points.RemoveAt(points.Count - 1);
+                    points.RemoveAt(points.Count - 1);
+                    points.RemoveAt(points.Count - 1);
                     modes.RemoveAt(modes.Count - 1);
                 }
                 else
                 {
                     // Removes the handle before, the anchor and the handle after, since each
                     // removal shifts the next one into index-1, and the anchor's own mode.
-                    subs.RemoveAt(index - 1);
-                    subs.RemoveAt(index - 1);
-                    subs.RemoveAt(index - 1);
+                    points.RemoveAt(index - 1);
+                    points.RemoveAt(index - 1);
+                    points.RemoveAt(index - 1);
                     modes.RemoveAt(modeIndex);
                 }
-                handler.BSplinePoints = subs.ToArray();
+                handler.BSplinePoints = points.ToArray();
                 handler.BSplineModes = modes.ToArray();
             }
         }
