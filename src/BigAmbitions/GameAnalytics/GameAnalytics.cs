@@ -51,7 +51,7 @@ namespace BigAmbitions.GameAnalytics
         private const string ServicePlasticSurgeryEvent = "service_plastic_surgery";
         private const string ServicePurchaseVehicleEvent = "service_purchase_vehicle";
         private const string ServiceBuyJerryCanEvent = "service_buy_jerry_can";
-        private const string DeliveryDriverEvent = "deliveryDriver";
+        private const string DeliveryDriverJobType = "deliveryDriver";
         private const string PlayerJobEvent = "player_job";
         private const string HasAgedEvent = "has_aged";
         
@@ -137,7 +137,7 @@ namespace BigAmbitions.GameAnalytics
         /// <summary>
         /// The delivery count is sent as the job score, e.g. 12 deliveries gives jobScore 12.
         /// </summary>
-        public static void TrackDeliveryJob(string state, int deliveriesCount) => TrackJob(DeliveryDriverEvent, state, deliveriesCount);
+        public static void TrackDeliveryJob(string state, int deliveriesCount) => TrackJob(DeliveryDriverJobType, state, deliveriesCount);
 
         /// <summary>
         /// Generic job event; new job types should add a public wrapper that passes their own

@@ -159,7 +159,7 @@ namespace BigAmbitions.PlacementSystem
             CurrentPlaceableItemBeingPlaced.ToggleAttachmentPoints(~default(AttachmentPointType), false);
             if (InitialParentAttachmentPoint != null)
             {
-                InitialParentAttachmentPoint.SetVisualizationColor(AttachmentPoint.validColor);;
+                InitialParentAttachmentPoint.SetVisualizationColor(AttachmentPoint.validColor);
             }
             
             var gridType = ItemCached.wallMounted ? GridType.Wall : GridType.Ground;
@@ -236,7 +236,7 @@ namespace BigAmbitions.PlacementSystem
                 
                 // If no wall is hit, the item still follows the cursor on the ground so it stays
                 // visible, but the placement stays invalid.
-                if (!Physics.Raycast(ray, out RaycastHit hit2, 100f, LayerHelper.groundLayerMask))
+                if (!Physics.Raycast(ray, out RaycastHit groundHit, 100f, LayerHelper.groundLayerMask))
                 {
                     return;
                 }
@@ -244,8 +244,8 @@ namespace BigAmbitions.PlacementSystem
                 TransformCached.forward = Vector3.forward;
                 
                 TransformCached.position = snapFreePlacement
-                    ? hit2.point
-                    : MathHelper.RoundVectorToNextValue(hit2.point, ItemCached.gridSize);
+                    ? groundHit.point
+                    : MathHelper.RoundVectorToNextValue(groundHit.point, ItemCached.gridSize);
                 
                 return;
             }
@@ -344,12 +344,10 @@ namespace BigAmbitions.PlacementSystem
                         lastParentItem?.RemoveOutline();
                     }
 
-                    bool finishedPlacementWith90DegreesRotation = false;
+                    bool rotationSetByAlignment = false;
                     
                     if (attachmentPoint.SnapPositionToAttachment)
                     {
-                        bool checkRotation = true;
-
                         if (attachmentPoint is FactoryMachineAttachmentPoint factoryAttachmentPoint)
                         {
                             var parentAlignmentTransform = factoryAttachmentPoint.AlignmentTransform;
@@ -375,7 +373,7 @@ namespace BigAmbitions.PlacementSystem
                                 ItemInstanceCached.yRotation = TransformCached.eulerAngles.y;
                                 // Rotation is fully decided by the alignment here, so the
                                 // snap-rotation and CheckRotation steps below are skipped.
-                                finishedPlacementWith90DegreesRotation = true;
+                                rotationSetByAlignment = true;
                             }
                             else
                             {
@@ -420,18 +418,18 @@ namespace BigAmbitions.PlacementSystem
                 
                     var parentEuler = attachmentPoint.transform.eulerAngles;
 
-                    if (attachmentPoint.SnapRotationToAttachment && !finishedPlacementWith90DegreesRotation)
+                    if (attachmentPoint.SnapRotationToAttachment && !rotationSetByAlignment)
                     {
                         ItemInstanceCached.yRotation = parentEuler.y;
                     }
 
-                    if (!finishedPlacementWith90DegreesRotation)
+                    if (!rotationSetByAlignment)
                     {
                         TransformCached.eulerAngles =
                             new Vector3(parentEuler.x, ItemInstanceCached.yRotation, parentEuler.z);
                     }
 
-                    if (!attachmentPoint.SnapRotationToAttachment && !finishedPlacementWith90DegreesRotation)
+                    if (!attachmentPoint.SnapRotationToAttachment && !rotationSetByAlignment)
                     {
                         CheckRotation(ray);
                     }
@@ -568,13 +566,13 @@ namespace BigAmbitions.PlacementSystem
             
             // The first registered alt behavior whose predicate matches the moved item and the
             // overlapping collider takes over outlining.
-            var predicate = PlacementOutlineAltBehaviors.FirstOrDefault(
+            var altBehavior = PlacementOutlineAltBehaviors.FirstOrDefault(
                 x => (x.predicate != null) && x.predicate.Invoke(moved, overlapping)
             );
 
-            if (predicate != null)
+            if (altBehavior != null)
             {
-                var action = IsNewItemPlacementValid ? predicate.onPlacementValid : predicate.onPlacementInvalid;
+                var action = IsNewItemPlacementValid ? altBehavior.onPlacementValid : altBehavior.onPlacementInvalid;
                 // A matching behavior without an action for the current state falls back to the
                 // default red or white outlines.
                 if (action != null)

@@ -34,8 +34,7 @@ namespace BigAmbitions.PlacementSystem
 			// itself. Recursive calls for children pass this list down unchanged.
 			if (collidersToIgnore == null || collidersToIgnore.Length == 0)
 			{
-				var placingObjectColliders = transform.GetComponentsInChildren<Collider>();
-				collidersToIgnore = placingObjectColliders.ToArray();
+				collidersToIgnore = transform.GetComponentsInChildren<Collider>();
 			}
 			var colliders = placeableItem.GetColliders();
 			foreach (var collider in colliders)
@@ -75,13 +74,13 @@ namespace BigAmbitions.PlacementSystem
 			Collider[] placingObjectColliders = transform.GetComponentsInChildren<Collider>();
 			// The local forward axis is the outward wall normal here. The rays start 0.24 units
 			// out along it and are cast back toward the wall.
-			var transformRight = transform.forward;
-			var raycastDirection = -transformRight;
+			var transformForward = transform.forward;
+			var raycastDirection = -transformForward;
 			Ray ray = new Ray(Vector3.zero, raycastDirection);
 			var raycastLength = 0.25f;
 			RaycastHit[] hits = new RaycastHit[8];
 			// The centre must have a wall behind it before any corners are tested.
-			if (!IsThereAWall(ray, transform.position + transformRight * (raycastLength - ItemOverlappingMargin), placingObjectColliders, hits)) return false;
+			if (!IsThereAWall(ray, transform.position + transformForward * (raycastLength - ItemOverlappingMargin), placingObjectColliders, hits)) return false;
 
 			var colliders = placeableItem.GetColliders();
 			foreach (var collider in colliders)
@@ -94,13 +93,13 @@ namespace BigAmbitions.PlacementSystem
 						// and centre (0.5,0) give x from -0.5 to 1.5 and y from -0.5 to 0.5.
 						var boxColliderSize = boxCollider.size / 2;
 						var leftTopCorner = transform.TransformPoint(new Vector3(boxColliderCenter.x - boxColliderSize.x, boxColliderCenter.y + boxColliderSize.y));
-						if (!IsThereAWall(ray, leftTopCorner + transformRight * (raycastLength - ItemOverlappingMargin), placingObjectColliders, hits)) return false;
+						if (!IsThereAWall(ray, leftTopCorner + transformForward * (raycastLength - ItemOverlappingMargin), placingObjectColliders, hits)) return false;
 						var rightTopCorner = transform.TransformPoint(new Vector3(boxColliderCenter.x + boxColliderSize.x, boxColliderCenter.y + boxColliderSize.y));
-						if (!IsThereAWall(ray, rightTopCorner + transformRight * (raycastLength - ItemOverlappingMargin), placingObjectColliders, hits)) return false;
+						if (!IsThereAWall(ray, rightTopCorner + transformForward * (raycastLength - ItemOverlappingMargin), placingObjectColliders, hits)) return false;
 						var leftBottomCorner = transform.TransformPoint(new Vector3(boxColliderCenter.x - boxColliderSize.x, boxColliderCenter.y - boxColliderSize.y));
-						if (!IsThereAWall(ray, leftBottomCorner + transformRight * (raycastLength - ItemOverlappingMargin), placingObjectColliders, hits)) return false;
+						if (!IsThereAWall(ray, leftBottomCorner + transformForward * (raycastLength - ItemOverlappingMargin), placingObjectColliders, hits)) return false;
 						var rightBottomCorner = transform.TransformPoint(new Vector3(boxColliderCenter.x + boxColliderSize.x, boxColliderCenter.y - boxColliderSize.y));
-						if (!IsThereAWall(ray, rightBottomCorner + transformRight * (raycastLength - ItemOverlappingMargin), placingObjectColliders, hits)) return false;
+						if (!IsThereAWall(ray, rightBottomCorner + transformForward * (raycastLength - ItemOverlappingMargin), placingObjectColliders, hits)) return false;
 						break;
 				}
 			}
@@ -189,11 +188,11 @@ namespace BigAmbitions.PlacementSystem
 		static bool IsThereAWall(Ray ray, Vector3 rayOrigin, Collider[] collidersToIgnore, RaycastHit[] raycastHits)
 		{
 			ray.origin = rayOrigin;
-			var size = Physics.RaycastNonAlloc(ray, raycastHits, 1f, LayerHelper.wallPlacementLayerMask);
-			if (size == 0) return false;
+			var hitCount = Physics.RaycastNonAlloc(ray, raycastHits, 1f, LayerHelper.wallPlacementLayerMask);
+			if (hitCount == 0) return false;
 			// Only the nearest hit that is not ignored decides the result. It must carry the
 			// WallGrid tag. The hits come in no set order.
-			foreach (var hit in raycastHits.Take(size).Where(x => !collidersToIgnore.Contains(x.collider)).OrderBy(x => x.distance))
+			foreach (var hit in raycastHits.Take(hitCount).Where(x => !collidersToIgnore.Contains(x.collider)).OrderBy(x => x.distance))
 			{
 				return hit.transform.CompareTag("WallGrid");
 			}

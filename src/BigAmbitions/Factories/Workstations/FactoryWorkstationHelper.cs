@@ -68,9 +68,9 @@ namespace BigAmbitions.Factories.Workstations
         {
             var possibleWorkstations = new List<FactoryWorkstation>();
 
-            var itemRowType = ItemsGetter.GetByName(itemName).type;
+            var itemType = ItemsGetter.GetByName(itemName).type;
             // Non-machine items never belong to a workstation, so the scan is skipped.
-            if ((itemRowType & ItemType.Machine) == 0)
+            if ((itemType & ItemType.Machine) == 0)
             {
                 return possibleWorkstations;
             }
