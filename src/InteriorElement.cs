@@ -63,7 +63,7 @@ public class InteriorElement : MonoBehaviour
     private static readonly Dictionary<MaterialVariantKey, Material> MaterialVariants = new Dictionary<MaterialVariantKey, Material>();
     private static readonly int IsExteriorWallId = Shader.PropertyToID("_IsExteriorWall");
     private static readonly int HeightLevelId = Shader.PropertyToID("_heightLevel");
-    private static readonly int HeightCutMinMax = Shader.PropertyToID("_HeightCut_Min_Max");
+    private static readonly int HeightCutMinMaxId = Shader.PropertyToID("_HeightCut_Min_Max");
     /// <summary>
     /// Reused scratch buffer for the three vertex indices of the hit triangle. It is static, so
     /// this is only valid from one thread at a time.
@@ -141,7 +141,7 @@ public class InteriorElement : MonoBehaviour
             {
                 // Slots not in materialData still get a cached instance, so height cut and level
                 // values apply to them too.
-                if (!IsMaterialIndexInPresentInMaterialData(i))
+                if (!IsMaterialIndexInMaterialData(i))
                 {
                     SetRenderMaterial(null, i);
                 }
@@ -152,7 +152,7 @@ public class InteriorElement : MonoBehaviour
     /// <summary>
     /// Linear search; materialData is expected to be short.
     /// </summary>
-    bool IsMaterialIndexInPresentInMaterialData(int i)
+    bool IsMaterialIndexInMaterialData(int i)
     {
         foreach (MaterialIndexData materialIndexData in materialData)
         {
@@ -267,7 +267,7 @@ public class InteriorElement : MonoBehaviour
         HitTriangleArray[1] = triangles[hit.triangleIndex * 3 + 1];
         HitTriangleArray[2] = triangles[hit.triangleIndex * 3 + 2];
 
-        int[] candidateData;
+        int[] subMeshTriangles;
         // Iterate all submeshes to find the submesh that contains the triangle.
         for (int subMeshIndex = 0; subMeshIndex < subMeshCount; subMeshIndex++)
         {
@@ -276,12 +276,12 @@ public class InteriorElement : MonoBehaviour
             if (validDataOnly && materialData.All(x => x.materialIndex != subMeshIndex))
                 continue;
 
-            candidateData = mesh.GetTriangles(subMeshIndex);
+            subMeshTriangles = mesh.GetTriangles(subMeshIndex);
 
-            for (int i = 0; i < candidateData.Length; i += 3)
+            for (int i = 0; i < subMeshTriangles.Length; i += 3)
             {
                 // Matches the same three indices in the same order as the combined triangle list.
-                if (candidateData[i] == HitTriangleArray[0] && candidateData[i + 1] == HitTriangleArray[1] && candidateData[i + 2] == HitTriangleArray[2])
+                if (subMeshTriangles[i] == HitTriangleArray[0] && subMeshTriangles[i + 1] == HitTriangleArray[1] && subMeshTriangles[i + 2] == HitTriangleArray[2])
                 {
                     return subMeshIndex;
                 }
@@ -323,7 +323,7 @@ public class InteriorElement : MonoBehaviour
         if (index < 0 || index >= sharedMaterials.Length)
             return;
         
-        bool isSubmeshIndexInMaterialData = IsMaterialIndexInPresentInMaterialData(index);
+        bool isSubmeshIndexInMaterialData = IsMaterialIndexInMaterialData(index);
         if (!isSubmeshIndexInMaterialData)
         {
             preset = null;
@@ -392,7 +392,7 @@ public class InteriorElement : MonoBehaviour
 
         if (IsWall)
         {
-            instancedMaterial.SetVector(HeightCutMinMax, new Vector2(heightCutOutMin, heightCutOutMax));
+            instancedMaterial.SetVector(HeightCutMinMaxId, new Vector2(heightCutOutMin, heightCutOutMax));
         }
 
         instancedMaterial.SetFloat(IsExteriorWallId, isExteriorWall ? 1 : 0);

@@ -16,10 +16,7 @@ public class InteriorMaterialPreset : ScriptableObject
     public enum MaterialType
     {
         Floor = 1 << 0,
-        /// <summary>
-        /// 2 &lt;&lt; 0 is 2, the second flag bit.
-        /// </summary>
-        Wall = 2 << 0,
+        Wall = 1 << 1,
     }
 
     private const string PresetFolder = "InteriorMaterialPresets";

@@ -53,7 +53,7 @@ namespace BigAmbitions.InteriorDesigner
 
             foreach (ToolButton toolButton in toolButtons)
             {
-                toolButton.SetUp(name => SelectTool(name), false);
+                toolButton.SetUp(toolName => SelectTool(toolName), false);
             }
         }
 

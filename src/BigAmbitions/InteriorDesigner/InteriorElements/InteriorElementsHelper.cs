@@ -94,13 +94,13 @@ namespace BigAmbitions.InteriorDesigner.InteriorElements
                     if (i == j || !wallBounds[i].Intersects(wallBounds[j]))
                         continue;
 
-                    for (int a = 0; a < walls[i].materialData.Length; a++)
+                    for (int section = 0; section < walls[i].materialData.Length; section++)
                     {
-                        for (int b = 0; b < walls[j].materialData.Length; b++)
+                        for (int otherSection = 0; otherSection < walls[j].materialData.Length; otherSection++)
                         {
-                            if (directions[i][a] == directions[j][b])
+                            if (directions[i][section] == directions[j][otherSection])
                             {
-                                walls[i].materialData[a].wallNeighbors.Add(new MaterialIndexData.NeighborInfo(walls[j], walls[j].materialData[b].materialIndex));
+                                walls[i].materialData[section].wallNeighbors.Add(new MaterialIndexData.NeighborInfo(walls[j], walls[j].materialData[otherSection].materialIndex));
                             }
                         }
                     }
