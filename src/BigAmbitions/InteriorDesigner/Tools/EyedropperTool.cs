@@ -127,7 +127,7 @@ namespace BigAmbitions.InteriorDesigner.Tools
 
             // With no item selected, a wall click and then a floor click open the matching tool
             // for that element instead of copying.
-            var (wallsUuid, wallIndex) = IInteriorDesignerTool.getInteriorElementClicked?.Invoke((int)Helpers.LayerHelper.wallsLayerMask) ?? (null, -1);
+            var (wallsUuid, wallIndex) = IInteriorDesignerTool.getInteriorElementClicked?.Invoke(Helpers.LayerHelper.wallsLayerMask) ?? (null, -1);
             if (!string.IsNullOrWhiteSpace(wallsUuid) && wallIndex >= 0)
             {
                 IInteriorDesignerTool.openTool?.Invoke(ToolName.Wall, (wallsUuid, wallIndex));
@@ -135,7 +135,7 @@ namespace BigAmbitions.InteriorDesigner.Tools
             }
 
             var (floorsUuid, floorIndex) =
-                IInteriorDesignerTool.getInteriorElementClicked?.Invoke((int)Helpers.LayerHelper.groundLayerMask) ?? (null, -1);
+                IInteriorDesignerTool.getInteriorElementClicked?.Invoke(Helpers.LayerHelper.groundLayerMask) ?? (null, -1);
             if (!string.IsNullOrWhiteSpace(floorsUuid) && floorIndex >= 0)
             {
                 IInteriorDesignerTool.openTool?.Invoke(ToolName.Floor, (floorsUuid, floorIndex));

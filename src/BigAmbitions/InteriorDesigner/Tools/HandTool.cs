@@ -375,7 +375,7 @@ namespace BigAmbitions.InteriorDesigner.Tools {
             CargoInstance cargoInstance = getCargoInstanceFromBox(_selectedIndex);
             if (cargoInstance == null) return false;
 
-            var localRevertibleAction = new PackageMoveRevertibleAction(_selectedIndex, 0, false, cargoInstance,
+            var packageMoveAction = new PackageMoveRevertibleAction(_selectedIndex, 0, false, cargoInstance,
                 containerIndex, isVehicleContainer, true);
 
             if (alternativeRevertibleAction != null) {
@@ -396,13 +396,13 @@ namespace BigAmbitions.InteriorDesigner.Tools {
 
                 // The alternative action and the cargo move are combined so one undo reverts both.
                 revertibleAction = altRevertibleAction != null
-                    ? new CompositeRevertibleAction(altRevertibleAction, localRevertibleAction)
-                    : localRevertibleAction;
+                    ? new CompositeRevertibleAction(altRevertibleAction, packageMoveAction)
+                    : packageMoveAction;
 
                 return true;
             }
 
-            revertibleAction = localRevertibleAction;
+            revertibleAction = packageMoveAction;
 
             CancelItemPlacement(false, false);
 

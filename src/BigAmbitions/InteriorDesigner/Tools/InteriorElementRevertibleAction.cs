@@ -69,19 +69,17 @@ namespace BigAmbitions.InteriorDesigner.Tools {
                 // Throws if an old preset id is missing from the dictionary, so every stored id
                 // must still be registered.
                 InteriorMaterialPreset oldPreset = InteriorElementsHelper.PresetsDictionary[_oldPresetIds[i]];
-                int oldPresetColorIndex = _oldPresetColorIndices[i];
 
                 SetInteriorElementPreset(_interiorElementIds[i],
-                    oldPreset, _materialIndices[i], oldPresetColorIndex);
+                    oldPreset, _materialIndices[i], _oldPresetColorIndices[i]);
             }
         }
 
         private void SetInteriorElementsToNewMaterial() {
             InteriorMaterialPreset preset = InteriorElementsHelper.PresetsDictionary[_newPresetId];
-            int presetColorIndex = _newPresetColorIndex;
 
             for (int i = 0; i < _interiorElementIds.Length; i++) {
-                SetInteriorElementPreset(_interiorElementIds[i], preset, _materialIndices[i], presetColorIndex);
+                SetInteriorElementPreset(_interiorElementIds[i], preset, _materialIndices[i], _newPresetColorIndex);
             }
         }
 

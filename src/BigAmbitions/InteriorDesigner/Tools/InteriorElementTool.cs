@@ -256,18 +256,18 @@ namespace BigAmbitions.InteriorDesigner.Tools
                     
                     // The overlay shows the total for the whole stroke so far, not just this
                     // element. Entries already at the selected preset and colour add nothing.
-                    float cumulativeRevertValue = 0;
+                    float cumulativeMoneyChange = 0;
                     for (var i = 0; i < _selectedInteriorElementsIds.Count; i++)
                     {
                         if (_selectedInteriorElementsOldPresetIds[i] == selectedPresetId &&
                             _selectedInteriorElementsOldPresetColorIndices[i] == selectedPresetColorIndex)
                             continue;
 
-                        cumulativeRevertValue += CalculateInteriorElementChangePrice(i, pricePerPiece);
+                        cumulativeMoneyChange += CalculateInteriorElementChangePrice(i, pricePerPiece);
                     }
 
                     onHoverElement();
-                    IInteriorDesignerTool.showMoneyAmountOverlay(interiorElement.transform, cumulativeRevertValue);
+                    IInteriorDesignerTool.showMoneyAmountOverlay(interiorElement.transform, cumulativeMoneyChange);
                 }
 
                 return;
@@ -312,7 +312,7 @@ namespace BigAmbitions.InteriorDesigner.Tools
 
                 var interiorElementPreset = InteriorElementsHelper.PresetsDictionary[selectedPresetId];
 
-                float cumulativeMoneyChangePerPiece = 0;
+                float cumulativeMoneyChange = 0;
                 for (var i = 0; i < _selectedInteriorElementsIds.Count; i++)
                 {
                     InteriorElementsHelper.InteriorElementsCache[_selectedInteriorElementsIds[i]].SetRenderMaterial(interiorElementPreset,
@@ -322,11 +322,11 @@ namespace BigAmbitions.InteriorDesigner.Tools
                         _selectedInteriorElementsOldPresetColorIndices[i] == selectedPresetColorIndex)
                         continue;
 
-                    cumulativeMoneyChangePerPiece += CalculateInteriorElementChangePrice(i, interiorElementPreset.price);
+                    cumulativeMoneyChange += CalculateInteriorElementChangePrice(i, interiorElementPreset.price);
                 }
 
                 onHoverElement();
-                IInteriorDesignerTool.showMoneyAmountOverlay(secondInteriorElement.transform, cumulativeMoneyChangePerPiece);
+                IInteriorDesignerTool.showMoneyAmountOverlay(secondInteriorElement.transform, cumulativeMoneyChange);
                 onInteriorElementMaterialChanged();
             }
         }
@@ -421,15 +421,15 @@ namespace BigAmbitions.InteriorDesigner.Tools
 
                 // Even if this still recalculates everytime the tool applies a new preset and still sums everything from
                 // the start, this amount will be smaller since we are summing only negatives
-                float cumulativeMoneyDiff = 0;
+                float moneyDiff = 0;
                 // The current price is refunded only when the current material is itself a change
                 // from the original. An untouched element has nothing to refund.
                 if (materialData.preset.uuid != interiorElementOriginalData.presetId ||
                     materialData.colorIndex != interiorElementOriginalData.colorIndex)
-                    cumulativeMoneyDiff -= materialData.preset.price;
-                cumulativeMoneyDiff += pricePerPiece;
+                    moneyDiff -= materialData.preset.price;
+                moneyDiff += pricePerPiece;
 
-                return cumulativeMoneyDiff;
+                return moneyDiff;
             }
         }
 
@@ -488,23 +488,21 @@ namespace BigAmbitions.InteriorDesigner.Tools
                 _selectedInteriorElementsOldPresetColorIndices.Add(matchingMaterialIndexData.colorIndex);
             }
 
-            var interiorElementPreset2 = InteriorElementsHelper.PresetsDictionary[selectedPresetId];
-
-            float cumulativeMoneyChangePerPiece = 0;
+            float cumulativeMoneyChange = 0;
             for (var i = 0; i < _selectedInteriorElementsIds.Count; i++)
             {
-                InteriorElementsHelper.InteriorElementsCache[_selectedInteriorElementsIds[i]].SetRenderMaterial(interiorElementPreset2,
+                InteriorElementsHelper.InteriorElementsCache[_selectedInteriorElementsIds[i]].SetRenderMaterial(interiorElementPreset,
                     _selectedInteriorElementsMaterialIndices[i], selectedPresetColorIndex);
                 
                 if (_selectedInteriorElementsOldPresetIds[i] == selectedPresetId &&
                     _selectedInteriorElementsOldPresetColorIndices[i] == selectedPresetColorIndex)
                     continue;
 
-                cumulativeMoneyChangePerPiece += CalculateInteriorElementChangePrice(i, interiorElementPreset2.price);
+                cumulativeMoneyChange += CalculateInteriorElementChangePrice(i, interiorElementPreset.price);
             }
 
             onHoverElement();
-            IInteriorDesignerTool.showMoneyAmountOverlay(startElement.transform, cumulativeMoneyChangePerPiece);
+            IInteriorDesignerTool.showMoneyAmountOverlay(startElement.transform, cumulativeMoneyChange);
             onInteriorElementMaterialChanged();
         }
 
@@ -544,11 +542,11 @@ namespace BigAmbitions.InteriorDesigner.Tools
         static MaterialIndexData.NeighborInfo[] GetInteriorElementsNeighborsWithSamePresetColorAndDirection(InteriorElement startElement,
             int materialIndex, Vector3 direction, Vector3 frontPosition)
         {
-            var startElementWallNeighborInfo = new MaterialIndexData.NeighborInfo(startElement, materialIndex);
+            var startElementInfo = new MaterialIndexData.NeighborInfo(startElement, materialIndex);
             VisitedNodes.Clear();
-            VisitedNodes.Add(startElementWallNeighborInfo);
+            VisitedNodes.Add(startElementInfo);
             SelectedNeighbors.Clear();
-            SelectedNeighbors.Add(startElementWallNeighborInfo);
+            SelectedNeighbors.Add(startElementInfo);
 
             var matchingMaterialData = startElement.materialData.First(x => x.materialIndex == materialIndex);
             var currentPresetId = matchingMaterialData.preset.uuid;
@@ -629,12 +627,12 @@ namespace BigAmbitions.InteriorDesigner.Tools
                 }
             }
 
-            var neighborsEls = SelectedNeighbors.ToArray();
+            var neighbors = SelectedNeighbors.ToArray();
             
             VisitedNodes.Clear();
             SelectedNeighbors.Clear();
             
-            return neighborsEls;
+            return neighbors;
         }
 
         private static bool ContainsNeighborInfo(IEnumerable<MaterialIndexData.NeighborInfo> enumerable,
@@ -724,14 +722,11 @@ namespace BigAmbitions.InteriorDesigner.Tools
             }
         }
 
-        /// <summary>
-        /// Despite the parameter name, this matches an element id together with a material index.
-        /// </summary>
-        private bool InteriorElementsContainsPair(string presetId, int materialIndex)
+        private bool InteriorElementsContainsPair(string interiorElementId, int materialIndex)
         {
             for (var i = 0; i < _selectedInteriorElementsIds.Count; i++)
             {
-                if (_selectedInteriorElementsIds[i] == presetId && _selectedInteriorElementsMaterialIndices[i] == materialIndex)
+                if (_selectedInteriorElementsIds[i] == interiorElementId && _selectedInteriorElementsMaterialIndices[i] == materialIndex)
                     return true;
             }
 
@@ -745,19 +740,19 @@ namespace BigAmbitions.InteriorDesigner.Tools
         public static void StoreOriginalInteriorElementsData()
         {
             ClearOriginalInteriorElementsData();
-            foreach (var (key, value) in InteriorElementsHelper.InteriorElementsCache)
+            foreach (var (interiorElementId, interiorElement) in InteriorElementsHelper.InteriorElementsCache)
             {
                 var presetData = new InteriorElementPresetData()
                 {
-                    materialIndicesData = value.materialData
-                        .Select(y => new BigAmbitions.InteriorDesigner.BA_Packages.InteriorDesigner.Scripts.InteriorElements.MaterialIndexDataSimplified()
+                    materialIndicesData = interiorElement.materialData
+                        .Select(y => new BA_Packages.InteriorDesigner.Scripts.InteriorElements.MaterialIndexDataSimplified()
                         {
                             materialIndex = y.materialIndex, presetId = y.preset.uuid, colorIndex = y.colorIndex
                         })
                         .ToArray()
                 };
 
-                OriginalInteriorElementsData.Add(key, presetData);
+                OriginalInteriorElementsData.Add(interiorElementId, presetData);
             }
         }
 

@@ -143,9 +143,7 @@ namespace BigAmbitions.InteriorDesigner.Tools
             }
 
             float distSqr = (_mousePositionWhenStartedClick - (Vector2)Input.mousePosition).sqrMagnitude;
-            // 49 is 7 squared, so the cursor may move up to 7 pixels between press and release and
-            // still count as a click.
-            return distSqr <= 49f;
+            return distSqr <= HandTool.DistanceSqrInPixelsToConsiderButtonIsBeingHeld;
         }
     }
 }

@@ -67,10 +67,10 @@ namespace BigAmbitions.InteriorDesigner.Tools
             }
 
             // Items lacking a child named CoverageRadiusIndicator are skipped.
-            foreach (GameObject security in securityItems)
+            foreach (GameObject securityItem in securityItems)
             {
-                var radius = security.transform.Find("CoverageRadiusIndicator");
-                radius?.gameObject.SetActive(show);
+                var coverageRadiusIndicator = securityItem.transform.Find("CoverageRadiusIndicator");
+                coverageRadiusIndicator?.gameObject.SetActive(show);
             }
         }
     }
