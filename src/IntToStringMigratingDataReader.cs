@@ -11,7 +11,7 @@ using OdinSerializer;
 /// (<see cref="EntryType.Integer"/>) into string entries for fields that have a registered mapper.
 ///
 /// The inner binder is wrapped in an <see cref="EnumToStringAliasingBinder"/> so that the enum type
-/// names passed to the constructor are resolved as <see cref="int"/>.
+/// names passed to the constructor are resolved as <see cref="string"/>.
 /// </summary>
 public sealed class IntToStringMigratingDataReader 
     : IDataReader
@@ -21,7 +21,7 @@ public sealed class IntToStringMigratingDataReader
 
     /// <summary>
     /// Declaring enum <see cref="Type.FullName"/> values that are handed to
-    /// <see cref="EnumToStringAliasingBinder"/> so they are read as <see cref="int"/>.
+    /// <see cref="EnumToStringAliasingBinder"/> so they are read as <see cref="string"/>.
     /// </summary>
     private readonly HashSet<string> _enumTypeNameSet;
 
@@ -53,7 +53,7 @@ public sealed class IntToStringMigratingDataReader
     private readonly Stack<bool> _pushedOwnerNameStack = new Stack<bool>();
     internal string lastNonEmptyEntryName;
     private readonly Stack<bool> _pushedDictionaryOwnerStack = new Stack<bool>();
-    private readonly Stack<bool> _pushedContainer = new Stack<bool>();
+    private readonly Stack<bool> _pushedContainerTypeStack = new Stack<bool>();
 
     /// <summary>
     /// Stack of owner names for currently-entered dictionary nodes. When a
@@ -77,23 +77,23 @@ public sealed class IntToStringMigratingDataReader
 
     /// <param name="inner">The inner data reader.</param>
     /// <param name="migrations">Flat migration dictionary. Typically baked for a specific declaring type.</param>
-    /// <param name="enumTypeNamesToAliasToInt">
-    /// Declaring enum <c>FullName</c>s whose Odin deserializers must be aliased to <see cref="int"/> (see
+    /// <param name="enumTypeNamesToAliasToString">
+    /// Declaring enum <c>FullName</c>s whose Odin deserializers must be aliased to <see cref="string"/> (see
     /// <see cref="EnumToStringAliasingBinder"/>).
     /// </param>
     public IntToStringMigratingDataReader(IDataReader inner,
         IReadOnlyDictionary<string, ILegacyMapper> migrations,
-        IReadOnlyCollection<string> enumTypeNamesToAliasToInt)
+        IReadOnlyCollection<string> enumTypeNamesToAliasToString)
     {
         _inner = inner ?? throw new ArgumentNullException(nameof(inner));
         _migrations = migrations ?? throw new ArgumentNullException(nameof(migrations));
-        if (enumTypeNamesToAliasToInt == null)
+        if (enumTypeNamesToAliasToString == null)
         {
-            throw new ArgumentNullException(nameof(enumTypeNamesToAliasToInt));
+            throw new ArgumentNullException(nameof(enumTypeNamesToAliasToString));
         }
 
         // Matching is ordinal, so an enum name must equal Type.FullName exactly, including case.
-        _enumTypeNameSet = new HashSet<string>(enumTypeNamesToAliasToInt, StringComparer.Ordinal);
+        _enumTypeNameSet = new HashSet<string>(enumTypeNamesToAliasToString, StringComparer.Ordinal);
         // Setting the binder after the set is built lets the aliasing binder see every enum name.
         // A null inner binder stays null rather than being wrapped.
         _inner.Binder = _inner.Binder is null
@@ -317,9 +317,9 @@ public sealed class IntToStringMigratingDataReader
             // Most specific first: the innermost container type plus member, such as
             // "CtyStaffContainer.StaffManager", beats every runtime-type and bare key.
             string containerKey = _containerTypeStack.Peek() + "." + name;
-            if (_migrations.TryGetValue(containerKey, out var cm))
+            if (_migrations.TryGetValue(containerKey, out var containerMapper))
             {
-                return cm;
+                return containerMapper;
             }
         }
 
@@ -360,9 +360,9 @@ public sealed class IntToStringMigratingDataReader
         else if (_typeStack.Count > 0)
         {
             var typeKey = _typeStack.Peek() + "." + name;
-            if (_migrations.TryGetValue(typeKey, out var m))
+            if (_migrations.TryGetValue(typeKey, out var typeMapper))
             {
-                return m;
+                return typeMapper;
             }
         }
 
@@ -452,7 +452,7 @@ public sealed class IntToStringMigratingDataReader
             _dictionaryOwnerNameStack.Push(lastNonEmptyEntryName);
         }
         var isContainer = type != null && IsContainerType(type);
-        _pushedContainer.Push(isContainer);
+        _pushedContainerTypeStack.Push(isContainer);
         if (isContainer)
         {
             _containerTypeStack.Push(type.Name);
@@ -486,7 +486,7 @@ public sealed class IntToStringMigratingDataReader
         {
             _dictionaryOwnerNameStack.Pop();
         }
-        if (_pushedContainer.Count > 0 && _pushedContainer.Pop() && _containerTypeStack.Count > 0)
+        if (_pushedContainerTypeStack.Count > 0 && _pushedContainerTypeStack.Pop() && _containerTypeStack.Count > 0)
         {
             _containerTypeStack.Pop();
         }
@@ -753,7 +753,7 @@ public sealed class IntToStringMigratingDataReader
         // we must consume the node. If it's an array start, we
         // must consume the array. Otherwise, fall back to the
         // inner skip logic.
-        var entryType = _inner.PeekEntry(out var peekedName);
+        var entryType = _inner.PeekEntry(out _);
 
         if (entryType == EntryType.StartOfNode)
         {
@@ -764,8 +764,8 @@ public sealed class IntToStringMigratingDataReader
             // Nested nodes are handled by the recursive call.
             while (true)
             {
-                var inner = _inner.PeekEntry(out _);
-                if (inner == EntryType.EndOfNode) break;
+                var nextEntry = _inner.PeekEntry(out _);
+                if (nextEntry == EntryType.EndOfNode) break;
                 SkipEntry(true);
             }
             // The ExitNode and ExitArray results are ignored. Skipping is best-effort and has no
@@ -787,8 +787,8 @@ public sealed class IntToStringMigratingDataReader
             {
                 while (true)
                 {
-                    var inner = _inner.PeekEntry(out _);
-                    if (inner == EntryType.EndOfArray) break;
+                    var nextEntry = _inner.PeekEntry(out _);
+                    if (nextEntry == EntryType.EndOfArray) break;
                     SkipEntry(true);
                 }
             }

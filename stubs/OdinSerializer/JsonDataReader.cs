@@ -77,9 +77,9 @@ namespace OdinSerializer
                     return;
                 }
 
-                using (var text = new StreamReader(value, System.Text.Encoding.UTF8, true, 4096, true))
+                using (var streamReader = new StreamReader(value, System.Text.Encoding.UTF8, true, 4096, true))
                 {
-                    Load(text.ReadToEnd());
+                    Load(streamReader.ReadToEnd());
                 }
             }
         }

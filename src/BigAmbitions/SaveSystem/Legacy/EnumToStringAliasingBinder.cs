@@ -124,7 +124,7 @@ namespace BigAmbitions.SaveSystem.Legacy
             try
             {
                 // This forces metadata loading/validation and can throw TLE for broken enum refs.
-                var _ = typeof(object).IsAssignableFrom(type);
+                _ = typeof(object).IsAssignableFrom(type);
                 return true;
             }
             catch (TypeLoadException)
