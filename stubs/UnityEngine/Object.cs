@@ -227,13 +227,13 @@ namespace UnityEngine
             copy.tag = original.tag;
             copy.layer = original.layer;
             map[original] = copy;
-            Transform ot = original.transform;
-            Transform ct = copy.transform;
-            map[ot] = ct;
-            ct.SetLocal(ot.localPosition, ot.localRotation, ot.localScale);
-            if (ot is RectTransform orect && ct is RectTransform crect)
+            Transform originalTransform = original.transform;
+            Transform copyTransform = copy.transform;
+            map[originalTransform] = copyTransform;
+            copyTransform.SetLocal(originalTransform.localPosition, originalTransform.localRotation, originalTransform.localScale);
+            if (originalTransform is RectTransform originalRect && copyTransform is RectTransform copyRect)
             {
-                pairs.Add(new KeyValuePair<Component, Component>(orect, crect));
+                pairs.Add(new KeyValuePair<Component, Component>(originalRect, copyRect));
             }
             foreach (Component component in original.Components)
             {
@@ -246,9 +246,9 @@ namespace UnityEngine
                 map[component] = clone;
                 pairs.Add(new KeyValuePair<Component, Component>(component, clone));
             }
-            foreach (Transform child in ot.Children.ToArray())
+            foreach (Transform child in originalTransform.Children.ToArray())
             {
-                CopyHierarchy(child.gameObject, ct, map, pairs);
+                CopyHierarchy(child.gameObject, copyTransform, map, pairs);
             }
             return copy;
         }

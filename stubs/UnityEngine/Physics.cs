@@ -347,8 +347,8 @@ namespace UnityEngine
         /// Separating axis test of two oriented boxes; touching counts as overlapping.
         private static bool BoxesOverlap(Vector3 ca, Vector3[] a, Vector3 ha, Vector3 cb, Vector3[] b, Vector3 hb)
         {
-            var tests = new List<Vector3>(a);
-            tests.AddRange(b);
+            var axes = new List<Vector3>(a);
+            axes.AddRange(b);
             foreach (Vector3 x in a)
             {
                 foreach (Vector3 y in b)
@@ -356,12 +356,12 @@ namespace UnityEngine
                     Vector3 cross = Vector3.Cross(x, y);
                     if (cross.sqrMagnitude > 1e-8f)
                     {
-                        tests.Add(cross.normalized);
+                        axes.Add(cross.normalized);
                     }
                 }
             }
             Vector3 d = cb - ca;
-            foreach (Vector3 axis in tests)
+            foreach (Vector3 axis in axes)
             {
                 float ra = Mathf.Abs(Vector3.Dot(a[0], axis)) * ha.x + Mathf.Abs(Vector3.Dot(a[1], axis)) * ha.y + Mathf.Abs(Vector3.Dot(a[2], axis)) * ha.z;
                 float rb = Mathf.Abs(Vector3.Dot(b[0], axis)) * hb.x + Mathf.Abs(Vector3.Dot(b[1], axis)) * hb.y + Mathf.Abs(Vector3.Dot(b[2], axis)) * hb.z;

@@ -153,8 +153,7 @@ namespace UnityEngine
             {
                 b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
             }
-            Quaternion r = new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t);
-            return r.normalized;
+            return new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t).normalized;
         }
 
         public static Quaternion Slerp(Quaternion a, Quaternion b, float t)

@@ -121,7 +121,7 @@ namespace UnityEngine
 
         public static bool operator ==(Vector2 a, Vector2 b)
         {
-            return (a - b).sqrMagnitude < 9.99999944e-11f;
+            return (a - b).sqrMagnitude < 1e-5f * 1e-5f;
         }
 
         public static bool operator !=(Vector2 a, Vector2 b)

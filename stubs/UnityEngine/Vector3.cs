@@ -143,7 +143,7 @@ namespace UnityEngine
 
         public static bool operator ==(Vector3 a, Vector3 b)
         {
-            return (a - b).sqrMagnitude < 9.99999944e-11f;
+            return (a - b).sqrMagnitude < 1e-5f * 1e-5f;
         }
 
         public static bool operator !=(Vector3 a, Vector3 b)

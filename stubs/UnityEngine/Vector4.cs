@@ -47,7 +47,7 @@ namespace UnityEngine
             float dy = a.y - b.y;
             float dz = a.z - b.z;
             float dw = a.w - b.w;
-            return dx * dx + dy * dy + dz * dz + dw * dw < 9.99999944e-11f;
+            return dx * dx + dy * dy + dz * dz + dw * dw < 1e-5f * 1e-5f;
         }
 
         public static bool operator !=(Vector4 a, Vector4 b)
